@@ -1,0 +1,13 @@
+namespace Valtenor.DemLibrary
+{
+	/// <summary>
+	/// The reason a DEM request failed.
+	/// </summary>
+	public enum DemErrorType
+	{
+		NoDemDataAvailable,
+		UnsupportedDemType,
+		InvalidDemSource,
+		Other
+	}
+}

@@ -1,0 +1,35 @@
+namespace Valtenor.Geometry.Algorithms.SweepLine {
+	/// <summary>
+	/// Start event of a segment; its sweep position is the Y of P1 and its class value is zero.
+	/// </summary>
+	public class LineStartSweepPoint : ISweepLineEventPoint<LineSegmentsIntersectionSweepAlgorithm> {
+		private readonly ILineF2 line;
+
+		public LineStartSweepPoint(ILineF2 line) {
+			this.line = line;
+		}
+
+		public float SweepLineValue {
+			get { return line.P1.Y; }
+		}
+
+		public float ClassValue {
+			get { return 0f; }
+		}
+
+		/// <summary>
+		/// The segment is tested against the active lines before it is added, so it is never
+		/// intersected with itself.
+		/// </summary>
+		public void Process(LineSegmentsIntersectionSweepAlgorithm status) {
+			foreach (ILineF2 scaleLine in status.CurrentLines) {
+				IPointF2 intersection = line.IntersectWith(scaleLine);
+				if (intersection != null) {
+					status.AddIntersection(intersection);
+				}
+			}
+
+			status.AddLine(line);
+		}
+	}
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace Valtenor.Geometry
+{
+	[Flags]
+	public enum AngularFormatOptions
+	{
+		None = 0,
+		ShowLongitudeSign = 1 << 0,
+		ShowLatitudeSign = 1 << 1,
+		DecimalDegrees = 1 << 2,
+		ShortenIfPossible = 1 << 3,
+		ForceDoubleDigitSecondsAndMinutes = 1 << 4
+	}
+}

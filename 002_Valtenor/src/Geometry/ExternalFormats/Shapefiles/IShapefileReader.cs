@@ -1,0 +1,10 @@
+namespace Valtenor.Geometry.ExternalFormats.Shapefiles
+{
+	/// <summary>
+	/// Reads shapefiles.
+	/// </summary>
+	public interface IShapefileReader
+	{
+		ShapefileFile Read( string fileName );
+	}
+}

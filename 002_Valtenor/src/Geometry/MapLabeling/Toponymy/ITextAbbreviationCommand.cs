@@ -1,0 +1,10 @@
+namespace Valtenor.Geometry.MapLabeling.Toponymy
+{
+	/// <summary>
+	/// Shortens text in one way.
+	/// </summary>
+	public interface ITextAbbreviationCommand
+	{
+		string Abbreviate( string text );
+	}
+}

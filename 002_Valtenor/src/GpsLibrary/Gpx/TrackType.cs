@@ -1,0 +1,11 @@
+namespace Valtenor.GpsLibrary.Gpx
+{
+	/// <summary>
+	/// Recorded tracks and planned routes.
+	/// </summary>
+	public enum TrackType
+	{
+		RecordedTrack,
+		PlannedRoute
+	}
+}

@@ -1,0 +1,12 @@
+using Valtenor.GpsLibrary.Gpx;
+
+namespace Valtenor.GpsLibrary
+{
+	/// <summary>
+	/// Downloads data from a GPS device.
+	/// </summary>
+	public interface IGpsCommunicator
+	{
+		GpxFile DownloadGpsData();
+	}
+}

@@ -1,0 +1,10 @@
+namespace Karta.Events
+{
+    /// <summary>
+    /// Kinds of map events.
+    /// </summary>
+    public enum MapEventType
+    {
+        RedrawMap
+    }
+}

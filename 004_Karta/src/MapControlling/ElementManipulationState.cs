@@ -1,0 +1,12 @@
+namespace Karta.MapControlling
+{
+    /// <summary>
+    /// Outcome of an ongoing element manipulation.
+    /// </summary>
+    public enum ElementManipulationState
+    {
+        Manipulating,
+        ManipulationAborted,
+        ManipulationConfirmed,
+    }
+}

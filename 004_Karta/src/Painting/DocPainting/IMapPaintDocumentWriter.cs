@@ -1,0 +1,10 @@
+namespace Karta.Painting.DocPainting
+{
+    /// <summary>
+    /// Writes a paint document out.
+    /// </summary>
+    public interface IMapPaintDocumentWriter
+    {
+        void WriteDocument(MapPaintDocument doc);
+    }
+}

@@ -1,0 +1,14 @@
+namespace Karta.Painting.Svg.SvgDom
+{
+    /// <summary>
+    /// SVG desc element.
+    /// </summary>
+    public interface ISvgDescElement : ISvgElement, ISvgStylable
+    {
+        string Text
+        {
+            get;
+            set;
+        }
+    }
+}

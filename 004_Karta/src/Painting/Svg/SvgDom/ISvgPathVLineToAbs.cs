@@ -1,0 +1,13 @@
+namespace Karta.Painting.Svg.SvgDom
+{
+    /// <summary>
+    /// Absolute vertical line segment.
+    /// </summary>
+    public interface ISvgPathVLineToAbs
+    {
+        double Y
+        {
+            get;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Valtenor.Common.Props.PropertyTypes;
+using Karta.MapElements;
+
+namespace Karta.RenderingRules.PropertyTypes
+{
+	/// <summary>
+	/// Parsing comes entirely from the enum base.
+	/// </summary>
+	public class ShieldResizeModeTypeHandler : EnumTypeHandlerBase<ShieldResizeMode>
+	{
+		public override string TypeHumanName
+		{
+			get { return "shield resize mode"; }
+		}
+	}
+}
