@@ -2,7 +2,7 @@ namespace Valtenor.Geometry {
     using System;
     using System.Collections.Generic;
     using System.Diagnostics.CodeAnalysis;
-    using QuickGraph;
+    using QuikGraph;
     using Valtenor.Common;
 
     /// <summary>

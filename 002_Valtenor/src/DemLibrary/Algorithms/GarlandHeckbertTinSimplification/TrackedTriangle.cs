@@ -1,6 +1,6 @@
 using System.Runtime;
 using Valtenor.Geometry;
-using QuickGraph;
+using QuikGraph;
 
 namespace Valtenor.DemLibrary.Algorithms.GarlandHeckbertTinSimplification
 {
