@@ -23,5 +23,13 @@ namespace Valtenor.Common.Props
             // instance, which is never cached or disposed here.
             return (ITypeHandler)Activator.CreateInstance(typeHandlerType);
         }
+
+        /// <summary>
+        /// Creates the type handler of type <typeparamref name="TTypeHandler"/>.
+        /// </summary>
+        public TTypeHandler CreateTypeHandlerGeneric<TTypeHandler>() where TTypeHandler : ITypeHandler
+        {
+            return (TTypeHandler)this.CreateTypeHandler(typeof(TTypeHandler));
+        }
     }
 }

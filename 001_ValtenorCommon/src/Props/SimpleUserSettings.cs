@@ -15,6 +15,7 @@ namespace Valtenor.Common.Props
         public SimpleUserSettings()
             : base(new PropertiesSchema(new TypeHandlersRegistry(new SimpleTypeHandlersFactory())), false)
         {
+            this.EnterRuntimeMode();
         }
 
         /// <summary>
@@ -34,6 +35,9 @@ namespace Valtenor.Common.Props
             {
                 provider.RegisterSettings(builder);
             }
+
+            // Settings raise PropertyValueChanged once the providers have declared them.
+            this.EnterRuntimeMode();
         }
 
         /// <summary>

@@ -40,5 +40,45 @@ namespace Valtenor.Common.Props.PropertyTypes
         {
             get { return this.typeHumanName; }
         }
+
+        /// <summary>
+        /// The chosen value (one of the enumeration values).
+        /// </summary>
+        private string value;
+
+        /// <summary>
+        /// Parses the value, which must be one of the enumeration values.
+        /// </summary>
+        public void Parse(string value)
+        {
+            if (!this.values.Contains(value))
+            {
+                throw new System.FormatException(string.Format(System.Globalization.CultureInfo.InvariantCulture, "'{0}' is not a valid {1} value.", value, this.typeHumanName));
+            }
+
+            this.value = value;
+        }
+
+        /// <summary>
+        /// Parses the value, adding an error to the context if it is not one of the enumeration values.
+        /// </summary>
+        public void Parse(string value, ParsingContext parsingContext)
+        {
+            if (!this.values.Contains(value))
+            {
+                parsingContext.AddError(new ParsingError("'{0}' is not a valid {1} value.", value, this.typeHumanName), true);
+                return;
+            }
+
+            this.value = value;
+        }
+
+        /// <summary>
+        /// Serializes the chosen value.
+        /// </summary>
+        public string SerializeToString()
+        {
+            return this.value;
+        }
     }
 }
