@@ -15,7 +15,8 @@ namespace Deska.Mvp
 	public abstract class DockablePresenterBase<TView> :
 		ScreenPresenterBase<TView>,
 		IDockablePresenter,
-		IUserSettingsListener
+		IUserSettingsListener,
+		IUserSettingsConsumer
 		where TView : IDockableView
 	{
 		private bool hasBeenBuilt;

@@ -42,7 +42,7 @@ namespace Deska.Controls.GarbenorTabs
 			FlatStyle = FlatStyle.Flat;
 			FlatAppearance.BorderSize = 0;
 			FlatAppearance.MouseOverBackColor = Color.Blue;
-			Padding = new Padding(0);
+			Padding = new System.Windows.Forms.Padding(0);
 		}
 
 		public override bool AutoSize

@@ -27,6 +27,14 @@ namespace Deska.Texo.Menus
 			: this(null, toggleUserSettingCommandAlias)
 		{
 		}
+
+		/// <summary>
+		/// A stand-alone group without a toggle alias, e.g. for context menu items.
+		/// </summary>
+		public MenuGroupBuilder()
+			: this(null, null)
+		{
+		}
 		#endregion
 
 		#region Properties

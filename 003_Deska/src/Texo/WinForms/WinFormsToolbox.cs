@@ -32,7 +32,7 @@ namespace Deska.Texo.WinForms {
 
 		public IToolboxButton AddButton(string imageId, string tooltipTextId) {
 			var button = (WinFormsToolboxButton)factory.CreateToolboxButton();
-			var image = ((WinFormsTexoFactory)factory).GetImageResource(imageId, isEmbdedded:true) as Image;
+			var image = ((WinFormsTexoFactory)factory).GetImageResource(imageId, false) as Image;
 			// A missing image leaves the button without one instead of failing.
 			if (image != null)
 				button.Image = image;

@@ -4,10 +4,8 @@ using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
-using Valtenor.Common.Infrastructure;
 using Valtenor.Common.Props;
 using Deska.Infrastructure;
-using Deska.Infrastructure.ObjectLifetimeManagement;
 using Deska.Scripting;
 using Deska.Texo.Menus;
 using log4net;
@@ -161,7 +159,7 @@ namespace Deska.Texo.WinForms.Menus {
 		    if (menuComponent.Icon != null)
 		    {
                 // Menu icons are loaded as non-embedded resources, unlike toolbar images.
-                toolStripMenuItem.Image = (Image)((WinFormsTexoFactory)texoFactory).GetImageResource(menuComponent.Icon, isEmbdedded: false);
+                toolStripMenuItem.Image = (Image)((WinFormsTexoFactory)texoFactory).GetImageResource(menuComponent.Icon, false);
 		    }
 			toolStripMenuItem.Enabled = !menuComponent.Disabled;
 			toolStripMenuItem.Visible = !menuComponent.Hidden;

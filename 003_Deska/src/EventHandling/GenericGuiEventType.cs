@@ -1,0 +1,18 @@
+namespace Deska.EventHandling
+{
+	/// <summary>
+	/// Kinds of GenericGuiEvent.
+	/// </summary>
+	public enum GenericGuiEventType
+	{
+		MainFormShown,
+
+		EnteredModalMode,
+
+		ExitedModalMode,
+
+		EnterTaskRunningMode,
+
+		ExitTaskRunningMode,
+	}
+}

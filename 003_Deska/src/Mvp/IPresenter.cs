@@ -1,0 +1,9 @@
+namespace Deska.Mvp
+{
+    /// <summary>
+    /// Marker of every presenter.
+    /// </summary>
+    public interface IPresenter
+    {
+    }
+}

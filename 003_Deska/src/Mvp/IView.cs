@@ -1,0 +1,11 @@
+using System;
+
+namespace Deska.Mvp
+{
+    /// <summary>
+    /// A view owned by a presenter; the presenter disposes it together with itself.
+    /// </summary>
+    public interface IView : IDisposable
+    {
+    }
+}

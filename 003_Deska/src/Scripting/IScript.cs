@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+namespace Deska.Scripting
+{
+	/// <summary>
+	/// A script: a sequence of command lines.
+	/// </summary>
+	public interface IScript
+	{
+		IEnumerable<string> EnumerateLines();
+	}
+}

@@ -1,0 +1,9 @@
+namespace Deska.Texo
+{
+    /// <summary>
+    /// Modal dialog window.
+    /// </summary>
+    public interface IDialog : ITexoGuiElement
+    {
+    }
+}
