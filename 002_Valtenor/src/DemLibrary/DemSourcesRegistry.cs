@@ -12,7 +12,6 @@ using System.Xml.XPath;
 using Valtenor.Common.FileSystem;
 using Valtenor.Common.Props;
 using Valtenor.SpatialReferencing;
-using Valtenor.SpatialReferencing.EntityModel;
 
 namespace Valtenor.DemLibrary
 {

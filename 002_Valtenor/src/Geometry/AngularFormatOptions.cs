@@ -10,6 +10,11 @@ namespace Valtenor.Geometry
 		ShowLatitudeSign = 1 << 1,
 		DecimalDegrees = 1 << 2,
 		ShortenIfPossible = 1 << 3,
-		ForceDoubleDigitSecondsAndMinutes = 1 << 4
+		ForceDoubleDigitSecondsAndMinutes = 1 << 4,
+		/// <summary>
+		/// The hemisphere is written as a cardinal direction letter after the value instead of a
+		/// minus sign: N/S with ShowLatitudeSign, E/W with ShowLongitudeSign.
+		/// </summary>
+		CardinalDirectionText = 1 << 5
 	}
 }

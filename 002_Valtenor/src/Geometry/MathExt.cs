@@ -9,6 +9,7 @@ namespace Valtenor.Geometry
 		public const double C4PI = 4*PI;
 		public const double PI2 = PI/2;
 		public const double PI4 = PI/4;
+		public const float FloatPI = (float)PI;
 
 		/// <summary>
 		/// A zero sign gives 0 rather than value, and a negative sign negates value.
@@ -103,12 +104,12 @@ namespace Valtenor.Geometry
 		/// Clamps to [min, max]. Min is applied last, so it wins when min &gt; max. Example:
 		/// MinMax(15, 0, 10) = 10.
 		/// </summary>
-		public static double MinMax(double value, double min, double max)
+		public static double MinMax(this double value, double min, double max)
 		{
 			return Math.Max(Math.Min(value, max), min);
 		}
 
-		public static int MinMax(int value, int min, int max)
+		public static int MinMax(this int value, int min, int max)
 		{
 			return Math.Max(Math.Min(value, max), min);
 		}

@@ -35,6 +35,11 @@ namespace Valtenor.Geometry
 		/// </summary>
 		private readonly List<double> coords;
 
+		public PointD2List()
+			: this(16)
+		{
+		}
+
 		public PointD2List(int initialPointsCapacity)
 		{
 			// Capacity is counted in coordinates, so the point capacity is doubled. For example,

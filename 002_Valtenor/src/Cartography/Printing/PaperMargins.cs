@@ -4,7 +4,6 @@ using System.Globalization;
 using Valtenor.Common;
 using Valtenor.Common.Parsing;
 using Valtenor.Common.Props;
-using Valtenor.Common.Props.Editors;
 using Valtenor.Geometry;
 
 namespace Valtenor.Cartography.Printing

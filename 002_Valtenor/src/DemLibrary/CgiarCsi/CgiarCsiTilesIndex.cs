@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using Valtenor.Common.Serialization;
 
 namespace Valtenor.DemLibrary.CgiarCsi
 {

@@ -234,7 +234,7 @@ namespace Valtenor.DemLibrary.Isopleting
         /// Returns where along the crossed edge the elevation lies, 0 at the start cell and 1 at
         /// the end cell, e.g. cells 100 and 120 at elevation 110 give 0.5.
         /// </summary>
-        public static double CalculateElevationFactor(IRasterArray dem, double elevation, int x, int y, int direction)
+        public static double CalculateElevationFactor(IRaster dem, double elevation, int x, int y, int direction)
         {
             int startX, endX, startY, endY;
             switch (direction)

@@ -16,6 +16,15 @@ namespace Valtenor.Geometry.Contours
         /// </summary>
         private Dictionary<double, IContoursForElevation> elevations = new Dictionary<double, IContoursForElevation>();
 
+        /// <summary>
+        /// Contours read without a spatial reference (a shapefile has none) are taken as WGS 84
+        /// longitude/latitude (SRID 4326), the reference of the DEMs they are made from.
+        /// </summary>
+        public ContoursSet()
+            : this(4326)
+        {
+        }
+
         public ContoursSet(int srid)
         {
             this.srid = srid;

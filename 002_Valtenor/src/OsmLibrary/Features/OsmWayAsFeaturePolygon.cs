@@ -59,7 +59,7 @@ namespace Valtenor.OsmLibrary.Features
         {
             get
             {
-                PolyLine2D points = Points;
+                PointD2List points = Points;
                 // Fewer than three points cannot enclose an area.
                 return points.PointsCount >= 3;
             }

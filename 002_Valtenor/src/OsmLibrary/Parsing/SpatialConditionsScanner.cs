@@ -147,6 +147,7 @@ namespace Valtenor.OsmLibrary.Parsing
         reader.MoveNext();
         functionName.Append(reader.CurrentChar);
       }
+      reader.MoveNext();
       return reader.CreateTokenFromBookmark(TokenFunctionName, functionName.ToString());
     }
 

@@ -22,6 +22,14 @@ namespace Valtenor.SpatialReferencing.Srs
         public override int Srid { get { return 3794; } }
         public override string SrsId { get { return "EPSG:3794"; } }
         public override string SrsName { get { return "Slovenia 1996 / Slovene National Grid"; } }
+        /// <summary>
+        /// Slovene National Grid: transverse Mercator on 15°E, scale 0.9999, false easting
+        /// 500000 m and false northing -5000000 m.
+        /// </summary>
+        public override double Long0 { get { return GeometryUtils.Deg2Rad(15.0); } }
+        public override double K0 { get { return 0.9999; } }
+        public override double X0 { get { return 500000.0; } }
+        public override double Y0 { get { return -5000000.0; } }
 
         /// <summary>
         /// Grid units are metres, so the offset is returned unchanged.

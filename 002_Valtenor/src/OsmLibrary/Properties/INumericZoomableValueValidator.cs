@@ -1,0 +1,16 @@
+namespace Valtenor.OsmLibrary.Properties
+{
+    using Valtenor.Common.Parsing;
+
+    /// <summary>
+    /// Checks a parsed <see cref="NumericZoomableValue"/>; problems are reported to the parsing context.
+    /// </summary>
+    public interface INumericZoomableValueValidator
+    {
+        /// <summary>
+        /// Validates the value.
+        /// </summary>
+        /// <returns><c>true</c> if the value is valid.</returns>
+        bool Validate(NumericZoomableValue value, ParsingContext parsingContext);
+    }
+}

@@ -1,0 +1,47 @@
+namespace Valtenor.OsmLibrary.Properties
+{
+    using System;
+    using System.Globalization;
+    using Valtenor.Common.Parsing;
+
+    /// <summary>
+    /// A validator checking every step of a value (plain numbers or percentages, as chosen) with a
+    /// predicate.
+    /// </summary>
+    public class NumericZoomableValueStepValidator : INumericZoomableValueValidator
+    {
+        private readonly bool checksPercentages;
+        private readonly Func<double, bool> isValid;
+        private readonly string requirement;
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="NumericZoomableValueStepValidator"/> class.
+        /// </summary>
+        /// <param name="checksPercentages">If <c>true</c>, percentage steps are checked; otherwise plain ones.</param>
+        /// <param name="isValid">The predicate on the step value.</param>
+        /// <param name="requirement">The requirement for the error message ("at least 0"...).</param>
+        public NumericZoomableValueStepValidator(bool checksPercentages, Func<double, bool> isValid, string requirement)
+        {
+            this.checksPercentages = checksPercentages;
+            this.isValid = isValid;
+            this.requirement = requirement;
+        }
+
+        /// <inheritdoc />
+        public bool Validate(NumericZoomableValue value, ParsingContext parsingContext)
+        {
+            foreach (NumericZoomableValueStep step in value.Steps)
+            {
+                if (step.IsPercentage == this.checksPercentages && !this.isValid(step.Value))
+                {
+                    parsingContext.AddError(
+                        new ParsingError(string.Format(CultureInfo.InvariantCulture, "The value '{0}' should be {1}.", step, this.requirement)),
+                        false);
+                    return false;
+                }
+            }
+
+            return true;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Valtenor.Rasters
+{
+	public interface IRasterFileReader
+	{
+		IRaster ReadFromFile(string fileName);
+	}
+}
