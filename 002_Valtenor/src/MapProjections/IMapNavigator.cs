@@ -23,10 +23,6 @@ namespace Valtenor.MapProjections
     /// </summary>
     void MoveByReferencePoint(IPointD2 referencePoint, Point2<int> viewPoint);
     /// <summary>
-    /// Moves the centre by fractions of the view size.
-    /// </summary>
-    void MoveByScreen(double? screenDx, double? screenDy);
-    /// <summary>
     /// The map scale denominator at the given resolution in pixels per inch.
     /// </summary>
     double GetMapScale(double ppi);

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using Valtenor.Cartography;
 using Valtenor.Geometry;
 using Valtenor.Rasters;
@@ -24,9 +23,6 @@ namespace Valtenor.MapProjections
     IGeometryBounds GetMapClippingBounds();
     void AssignToViewport(IMapViewport viewport);
     void ReleaseFromViewport();
-    void SetProjectionParameters(IMapObserver observer);
-    IList<MapProjectionParameter> FetchProjectionParameters(IMapObserver observer);
-    IList<MapProjectionParameter> FetchProjectionParametersForViewPoint(IMapObserver observer, Point2<Int32> viewPoint);
     BitmapGeorefData ConstructBitmapGeoref(ISrsRegistry srsRegistry, ISrsTransformationService srsTransformationService);
   }
 }

@@ -31,7 +31,6 @@ namespace Valtenor.MapProjections
     /// Moves the given edges (view coordinates); null edges stay where they are.
     /// </summary>
     void ChangePrintingBoundsUsingViewBounds(float? minX, float? minY, float? maxX, float? maxY);
-    void Clear();
     IPrintingBounds Clone();
     PrintingProjectionData ConstructPrintingProjection(float? width, float? height, double? zoom, double? mapScale, float renderingScale);
     void MoveMapCenter(IPointD2 mapCenter);

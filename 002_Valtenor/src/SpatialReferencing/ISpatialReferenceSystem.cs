@@ -10,16 +10,13 @@ namespace Valtenor.SpatialReferencing
     /// </summary>
     public interface ISpatialReferenceSystem
     {
-        int? EpsgCode { get; }
         int Srid { get; }
         string SrsId { get; }
-        string SrsName { get; }
         /// <summary>
         /// Axis order and directions as three letters, "enu" for east-north-up.
         /// </summary>
         string Axis { get; }
         IDatum Datum { get; }
-        IEllipsoid Ellipsoid { get; }
         /// <summary>
         /// Longitude of the prime meridian east of Greenwich in radians, null for Greenwich.
         /// </summary>
@@ -29,7 +26,6 @@ namespace Valtenor.SpatialReferencing
         /// </summary>
         double? ToMeter { get; }
 
-        void Initialize();
         /// <summary>
         /// Turns this system's coordinates into geographic longitude and latitude in radians, in
         /// place.

@@ -1,4 +1,3 @@
-using Valtenor.Common.Collections;
 using System.Diagnostics.CodeAnalysis;
 
 namespace Karta.D3

@@ -1,6 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using Valtenor.Common.Collections;
+using Valtenor.Common.Parsing;
 using Valtenor.Common.Tasks;
 using Valtenor.Geometry;
 using Valtenor.OsmLibrary;
@@ -9,6 +9,7 @@ using Valtenor.OsmLibrary.Features;
 using Karta.MapElements;
 using Karta.RenderingRules;
 using Karta.RenderingRules.Templating;
+using Karta.RenderingRules.Templating.SymbolTemplates;
 
 namespace Karta.DataSources
 {
@@ -31,33 +32,34 @@ namespace Karta.DataSources
     public HighlightLayer(IRenderingPropertiesRegistry renderingPropertiesRegistry)
     {
       this.renderingPropertiesRegistry = renderingPropertiesRegistry;
+      var parsingContext = new ParsingContext();
       this.linePropertiesForWholeSet = new RenderingPropertiesDictionary(renderingPropertiesRegistry);
-      this.linePropertiesForWholeSet.ParseAndAddProperty("line-width", "10");
-      this.linePropertiesForWholeSet.ParseAndAddProperty("line-opacity", "0.25");
-      this.linePropertiesForWholeSet.ParseAndAddProperty("line-color", "red");
+      this.linePropertiesForWholeSet.ParseAndAddProperty("line-width", "10", parsingContext);
+      this.linePropertiesForWholeSet.ParseAndAddProperty("line-opacity", "0.25", parsingContext);
+      this.linePropertiesForWholeSet.ParseAndAddProperty("line-color", "red", parsingContext);
 
       this.pointPropertiesForWholeSet = new RenderingPropertiesDictionary(renderingPropertiesRegistry);
       this.pointPropertiesForWholeSet.Set("shape", ShapeType.Circle);
       // Takes zoom:size pairs, here size 20 at zoom 14 and 30 at zoom 16.
-      this.pointPropertiesForWholeSet.ParseAndAddProperty("shape-size", "14:20;16:30");
-      this.pointPropertiesForWholeSet.ParseAndAddProperty("shape-mode", "points-only");
-      this.pointPropertiesForWholeSet.ParseAndAddProperty("fill-opacity", "0.25");
-      this.pointPropertiesForWholeSet.ParseAndAddProperty("fill-color", "red");
-      this.pointPropertiesForWholeSet.ParseAndAddProperty("line-style", "none");
+      this.pointPropertiesForWholeSet.ParseAndAddProperty("shape-size", "14:20;16:30", parsingContext);
+      this.pointPropertiesForWholeSet.ParseAndAddProperty("shape-mode", "points-only", parsingContext);
+      this.pointPropertiesForWholeSet.ParseAndAddProperty("fill-opacity", "0.25", parsingContext);
+      this.pointPropertiesForWholeSet.ParseAndAddProperty("fill-color", "red", parsingContext);
+      this.pointPropertiesForWholeSet.ParseAndAddProperty("line-style", "none", parsingContext);
 
 
       this.linePropertiesForFeature = new RenderingPropertiesDictionary(renderingPropertiesRegistry);
-      this.linePropertiesForFeature.ParseAndAddProperty("line-width", "5");
-      this.linePropertiesForFeature.ParseAndAddProperty("line-opacity", "0.5");
-      this.linePropertiesForFeature.ParseAndAddProperty("line-color", "blue");
+      this.linePropertiesForFeature.ParseAndAddProperty("line-width", "5", parsingContext);
+      this.linePropertiesForFeature.ParseAndAddProperty("line-opacity", "0.5", parsingContext);
+      this.linePropertiesForFeature.ParseAndAddProperty("line-color", "blue", parsingContext);
 
       this.pointPropertiesForFeature = new RenderingPropertiesDictionary(renderingPropertiesRegistry);
       this.pointPropertiesForFeature.Set("shape", ShapeType.Circle);
-      this.pointPropertiesForFeature.ParseAndAddProperty("shape-size", "14:20;16:30");
-      this.pointPropertiesForFeature.ParseAndAddProperty("shape-mode", "points-only");
-      this.pointPropertiesForFeature.ParseAndAddProperty("fill-opacity", "0.25");
-      this.pointPropertiesForFeature.ParseAndAddProperty("fill-color", "blue");
-      this.pointPropertiesForFeature.ParseAndAddProperty("line-style", "none");
+      this.pointPropertiesForFeature.ParseAndAddProperty("shape-size", "14:20;16:30", parsingContext);
+      this.pointPropertiesForFeature.ParseAndAddProperty("shape-mode", "points-only", parsingContext);
+      this.pointPropertiesForFeature.ParseAndAddProperty("fill-opacity", "0.25", parsingContext);
+      this.pointPropertiesForFeature.ParseAndAddProperty("fill-color", "blue", parsingContext);
+      this.pointPropertiesForFeature.ParseAndAddProperty("line-style", "none", parsingContext);
     }
 
     public FeatureQueryResults HighlightedFeature
@@ -129,8 +131,8 @@ namespace Karta.DataSources
     {
       if (this.featureQueryResults != null)
       {
-        var pointData = new SymbolData(this.featureQueryResults.Feature, this, this.pointPropertiesForWholeSet);
-        var lineData = new SymbolData(this.featureQueryResults.Feature, this, this.linePropertiesForWholeSet);
+        var pointData = new SymbolData(this.featureQueryResults.Feature, this, this.pointPropertiesForWholeSet, null);
+        var lineData = new SymbolData(this.featureQueryResults.Feature, this, this.linePropertiesForWholeSet, null);
 
         // Both passes use cycle 950, and the focused pass comes second so it paints over the
         // whole-set highlight.
@@ -144,8 +146,8 @@ namespace Karta.DataSources
         // The blue pass runs only while some element of the results has focus.
         if (this.featureQueryResults.ElementInFocus != null)
         {
-          pointData = new SymbolData(this.featureQueryResults.FeatureForFocusedElement, this, this.pointPropertiesForFeature);
-          lineData = new SymbolData(this.featureQueryResults.FeatureForFocusedElement, this, this.linePropertiesForFeature);
+          pointData = new SymbolData(this.featureQueryResults.FeatureForFocusedElement, this, this.pointPropertiesForFeature, null);
+          lineData = new SymbolData(this.featureQueryResults.FeatureForFocusedElement, this, this.linePropertiesForFeature, null);
           lineTemplate = new LineSymbolTemplate() { PaintingCycle = 950 };
           lineTemplate.GenerateMapElements(mapPaintingSlotsRegistry, lineData, 0, int.MaxValue);
           shapeTemplate = new ShapeSymbolTemplate() { PaintingCycle = 950 };

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Valtenor.Common.Tasks;
 using Valtenor.Geometry;
 using Valtenor.Rasters;
-using Karta.Dispatcher;
 
 namespace Karta.DataSources
 {
@@ -99,7 +98,7 @@ namespace Karta.DataSources
       this.image.Dispose();
       // Any layer keeping the old raster now holds a disposed object; the update event lets
       // listeners pick up the new one.
-      this.image = this.bitmapRasterFileLoader.ReadFromFile(oldFileName);
+      this.image = (IBitmapRaster)this.bitmapRasterFileLoader.ReadFromFile(oldFileName);
       this.InvokeMapDataSourceUpdated();
     }
 

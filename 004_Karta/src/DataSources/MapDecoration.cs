@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using Valtenor;
 using Valtenor.Cartography;
-using Valtenor.Caching;
 using Valtenor.Common.Events;
 using Valtenor.Common.FileSystem;
 using Valtenor.Common.Props;
@@ -310,7 +309,8 @@ namespace Karta.DataSources
 
         public void FindTouchedElements(FindTouchedMapElementsData data, IMapProjectionSystem mapProjection)
         {
-            throw new NotSupportedException();
+            // The map asks every touchable layer; the decoration's bounds elements are reached
+            // through their control areas, so a touch search finds nothing here.
         }
 
         #region IDisposable Members

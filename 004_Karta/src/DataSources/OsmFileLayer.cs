@@ -1,16 +1,15 @@
 using System.IO;
 using Valtenor;
-using Valtenor.Caching;
 using Valtenor.Common.Misc;
 using Valtenor.Common.Props;
 using Valtenor.Common.Tasks;
 using Valtenor.Geometry;
+using Valtenor.OsmLibrary;
 using Valtenor.OsmLibrary.Features;
 using Karta.DefaultMapping;
 using Karta.MapElements;
 using Karta.Painting;
 using Karta.RenderingRules;
-using MapPaintingSlotsRegistry = Karta.DefaultMapping.MapPaintingSlotsRegistry;
 using System.Diagnostics.CodeAnalysis;
 
 namespace Karta.DataSources

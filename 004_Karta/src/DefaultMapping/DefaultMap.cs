@@ -309,7 +309,7 @@ namespace Karta.DefaultMapping
                     // Unknown is the state of a layer that has not registered yet. An invisible
                     // layer is still marked up to date without slots, so it gets slots only after
                     // it is marked as needing an update again.
-                    if (l.Status == MapDataLayerRegistrationStatus.NeedsUpdate || l.Status == MapDataLayerRegistrationStatus.Unknown)
+                    if (l.Status == MapDataLayerRegistrationStatus.NeedsUpdate || l.Status == MapDataLayerRegistrationStatus.New)
                     {
                         if (l.IsVisible)
                             l.RegisterPaintingSlots(this);

@@ -3,7 +3,6 @@ namespace Karta.Infrastructure
 	using System;
 	using Valtenor.Common.Props;
 	using Valtenor.DemLibrary.SrtmV3;
-	using Valtenor.Geospatial.DataClasses;
 
 	/// <summary>
 	/// Reads the SRTM V3 token from user settings on every access, so a changed setting takes

@@ -5,8 +5,9 @@ namespace Karta.MapControlling
     /// </summary>
     public enum ElementManipulationState
     {
-        Manipulating,
+        NotInManipulation,
         ManipulationAborted,
         ManipulationConfirmed,
+        Manipulating
     }
 }

@@ -5,25 +5,6 @@ using Karta.StateMachines;
 
 namespace Karta.MapControlling
 {
-	public enum ElementManipulationState
-	{
-		NotInManipulation,
-		ManipulationAborted,
-		ManipulationConfirmed,
-		Manipulating
-	}
-
-	/// <summary>
-	/// Callbacks the resize state machine invokes on the control area it drives.
-	/// </summary>
-	public interface IElementManipulationControlArea
-	{
-		void OnManipulationEnter();
-		void OnManipulationMouseMoved();
-		void OnManipulationLeave();
-		void OnManipulationConfirmed();
-	}
-
 	public class ElementResizeStateMachineDefinition :
 		SmartStateMachineDefinition<ElementManipulationState, MapControllerEvent, IElementManipulationControlArea>
 	{

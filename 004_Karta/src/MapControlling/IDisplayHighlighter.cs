@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 namespace Karta.MapControlling
 {
 	/// <summary>
@@ -76,6 +77,11 @@ namespace Karta.MapControlling
 		/// already visible.
 		/// </summary>
 		void UpdateSelectionHandles();
+
+		/// <summary>
+		/// Draws the handles using the given Graphics.
+		/// </summary>
+		void UpdateSelectionHandles(Graphics graphics);
 
 		/// <summary>
 		/// Redraws all previously registered selection lines onto the screen.  If neccessary

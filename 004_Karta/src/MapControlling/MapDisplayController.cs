@@ -4,10 +4,7 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Windows.Forms;
-using Valtenor.Cartography.MapPainting;
-using Valtenor.Computing;
 using Valtenor.Geometry;
-using Valtenor.Geospatial.Basic;
 using Valtenor.MapProjections;
 using Deska.EventHandling;
 using Deska.Infrastructure;
@@ -18,7 +15,6 @@ using Karta.Infrastructure;
 using Karta.MapPainting;
 using Karta.Painting;
 using Karta.StateMachines;
-using Valtenor.Cartography.MapStructure;
 
 namespace Karta.MapControlling
 {

@@ -1,5 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using Valtenor.Common.Library.Logging;
 using Karta.MapControlling;
 
 namespace Karta.MapControlling

@@ -2,10 +2,8 @@ using System;
 using System.Linq;
 using System.Globalization;
 using System.Diagnostics.CodeAnalysis;
-using Valtenor.Cartography.Areas;
 using Valtenor.Cartography.AutoLabelPlacement;
 using Valtenor.Geometry;
-using Valtenor.Geometry.SpatialReference;
 using Valtenor.MapProjections;
 using Valtenor.OsmLibrary;
 using Valtenor.OsmLibrary.Features;
@@ -180,6 +178,23 @@ namespace Karta.MapElements
 
 		public override void PaintLabels(LabelPlacementSolution labels, IMapRenderingContext context)
 		{
+		}
+
+		/// <summary>
+		/// The clone keeps this element's group name and zoomable values and gets its own copy of
+		/// the style, so painting it does not change this element's style values.
+		/// </summary>
+		public override IPaintableMapElement CloneElementForRendering()
+		{
+			FillElement clone = new FillElement(SymbolData, groupName);
+			CopyToClone(clone);
+			clone.style = style.CloneStyle();
+			clone.borderWidth = borderWidth;
+			clone.fillOpacity = fillOpacity;
+			clone.fillHatchSecondColorOpacity = fillHatchSecondColorOpacity;
+			clone.penOpacity = penOpacity;
+			clone.lineHatchSecondColorOpacity = lineHatchSecondColorOpacity;
+			return clone;
 		}
 
 		#region Private

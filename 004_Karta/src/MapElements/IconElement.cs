@@ -5,7 +5,6 @@ using Valtenor.Cartography.AutoLabelPlacement;
 using Valtenor.OsmLibrary;
 using Valtenor.OsmLibrary.Features;
 using Valtenor.OsmLibrary.Properties;
-using Valtenor.Geometry.SpatialReference;
 using Valtenor.MapProjections;
 using Karta.RenderingRules;
 using Karta.RenderingRules.PropertyTypes;

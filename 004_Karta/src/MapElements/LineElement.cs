@@ -306,6 +306,17 @@ namespace Karta.MapElements
 		{
 		}
 
+		/// <summary>
+		/// The clone builds its styles again from the same symbol data, so it has its own style
+		/// objects, and CopyToClone carries the zoom limits across.
+		/// </summary>
+		public override IPaintableMapElement CloneElementForRendering()
+		{
+			LineElement clone = new LineElement(this.SymbolData);
+			this.CopyToClone(clone);
+			return clone;
+		}
+
 		#endregion
 
 		/// <summary>

@@ -1,10 +1,8 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using Valtenor.Cartography.Areas;
 using Valtenor.Cartography.AutoLabelPlacement;
 using Valtenor.Geometry;
 using Valtenor.Geometry.Algorithms.Polylines.Analysis;
-using Valtenor.Geometry.SpatialReference;
 using Valtenor.MapProjections;
 using Valtenor.Cartography;
 using Valtenor.Geometry.MapLabeling.LineFeatureLinePlacement;
@@ -55,6 +53,18 @@ namespace Karta.MapElements
 
 		public override void PaintLabels(LabelPlacementSolution labels, IMapRenderingContext context)
 		{
+		}
+
+		/// <summary>
+		/// The clone builds its style again from the same symbol data; the zoom limits and the
+		/// line offset are carried across.
+		/// </summary>
+		public override IPaintableMapElement CloneElementForRendering()
+		{
+			LinearTextElement clone = new LinearTextElement(SymbolData, ScriptEngine);
+			CopyToClone(clone);
+			clone.lineOffset = lineOffset;
+			return clone;
 		}
 
 		/// <summary>

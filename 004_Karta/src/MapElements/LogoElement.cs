@@ -1,7 +1,6 @@
 using System;
 
 using Valtenor.Common.Props;
-using Valtenor.Logging;
 using Valtenor.MapProjections;
 using Valtenor.Cartography;
 using Valtenor.Cartography.AutoLabelPlacement;
@@ -9,13 +8,10 @@ using Valtenor.Cartography.AutoLabelPlacement;
 using Karta.RenderingRules;
 using Karta.RenderingRules.PropertyTypes;
 using Karta.Painting;
-using Karta.Presentation.Properties;
 using Karta.Painting.Shapes;
 
 using Valtenor.OsmLibrary.Properties;
 using Valtenor.OsmLibrary;
-using Valtenor.OsmLibrary.OsmGeometries;
-using Valtenor.OsmLibrary.Spatial;
 
 namespace Karta.MapElements
 {

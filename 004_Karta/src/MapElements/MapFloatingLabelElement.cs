@@ -1,7 +1,6 @@
 using System;
 
 using Valtenor.Common.Props;
-using Valtenor.Logging;
 using Valtenor.MapProjections;
 using Valtenor.Cartography;
 using Valtenor.Cartography.AutoLabelPlacement;
@@ -9,8 +8,6 @@ using Karta.Painting;
 using Karta.Painting.Shapes;
 
 using Valtenor.OsmLibrary.Properties;
-using Valtenor.OsmLibrary.OsmGeometries;
-using Valtenor.OsmLibrary.Spatial;
 using Valtenor.Geometry;
 using Karta.Extensibility;
 

@@ -1,12 +1,10 @@
 using System;
 using Valtenor.Common.Props;
-using Valtenor.Logging;
 
 using Valtenor.MapProjections;
 using Valtenor.Cartography;
 using Valtenor.Cartography.AutoLabelPlacement;
 
-using Valtenor.Version;
 
 using Karta.RenderingRules;
 using Karta.Painting;

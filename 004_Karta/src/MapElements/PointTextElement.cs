@@ -11,9 +11,9 @@ using Valtenor.OsmLibrary;
 using Valtenor.OsmLibrary.Features;
 using Valtenor.OsmLibrary.Properties;
 using Karta.Extensibility;
-using Karta.IO.OpenStreetMaps;
 using Karta.MapLabeling.Formatting;
 using Karta.Painting;
+using Karta.RenderingRules;
 using Karta.RenderingRules.PropertyTypes;
 using TreasureChest;
 
@@ -216,6 +216,20 @@ namespace Karta.MapElements
 
       }
     } // PaintLabels
+
+    /// <summary>
+    /// The clone is of this element's own type (a shield element gives a shield element) and is
+    /// built again from the same symbol data; the zoom limits, orientation and max text width are
+    /// carried across.
+    /// </summary>
+    public override IPaintableMapElement CloneElementForRendering()
+    {
+      PointTextElement clone = (PointTextElement)Activator.CreateInstance(this.GetType(), this.SymbolData, this.ScriptEngine);
+      this.CopyToClone(clone);
+      clone.orientation = this.orientation;
+      clone.maxTextWidth = this.maxTextWidth;
+      return clone;
+    }
 
     /// <summary>
     /// Gets the actual max text width.
@@ -472,7 +486,7 @@ namespace Karta.MapElements
         // The image is anchored at the object's projected point plus its own offsets, independent
         // of the text offset.
         ShapePlacement placement = new ShapePlacement(objProjectedLocation.X + offsetX, objProjectedLocation.Y + offsetY);
-        context.Painter.DrawIcon(this.backgroundImageLocation.Location, width, this.horizontalAlignment, this.verticalAlignment, placement);
+        context.Painter.DrawIcon(this.backgroundImageLocation.Location, width, this.horizontalAlignment, this.verticalAlignment, new[] { placement });
       }
     }
 

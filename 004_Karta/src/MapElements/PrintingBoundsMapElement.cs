@@ -11,10 +11,8 @@ using Deska.Scripting;
 using Deska.Texo.Menus;
 using Karta.Commands;
 using Karta.MapControlling;
-using Karta.MapElements.Features;
 using Karta.Painting;
 using Karta.RenderingRules;
-using Karta.Scripting.Commands;
 using Karta.Scripting.Parameters;
 
 namespace Karta.MapElements

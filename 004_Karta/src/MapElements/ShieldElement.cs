@@ -4,27 +4,19 @@ using System.Globalization;
 using System.Xml.Serialization;
 
 using Valtenor.Common.Props;
-using Valtenor.Drawing;
-using Valtenor.Filesystem;
 
 using Karta.RenderingRules;
-using Karta.RenderingRules.Operations;
 using Karta.RenderingRules.PropertyTypes;
 using Karta.Extensibility;
 
 using Valtenor.Cartography;
-using Valtenor.Cartography.OsmFeatures;
-using Valtenor.Cartography.ElementMatching;
 using Valtenor.Cartography.AutoLabelPlacement;
 
 using Valtenor.MapProjections;
 
 using Valtenor.Geometry;
-using Valtenor.Logging;
 
-using Valtenor.OsmLibrary.OsmGeometries;
 using Valtenor.OsmLibrary.Properties;
-using Valtenor.OsmLibrary.Spatial;
 
 using Karta.Painting;
 using Karta.Painting.Shapes;

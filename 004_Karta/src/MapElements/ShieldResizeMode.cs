@@ -9,5 +9,6 @@ namespace Karta.MapElements
         Fixed,
         Free,
         Aspect,
+        None = Fixed,
     }
 }

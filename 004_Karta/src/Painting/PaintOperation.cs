@@ -10,5 +10,10 @@ namespace Karta.Painting
         Fill,
 
         FillAndOutline,
+
+        /// <summary>
+        /// Same as FillAndOutline; the name some map elements use.
+        /// </summary>
+        FillAndDraw = FillAndOutline,
     }
 }

@@ -45,7 +45,7 @@ namespace Karta.Plugins
             // When the setting is absent the mode defaults to Loose, which renders fills even if
             // the coastlines are not all closed.
             CoastlinesProcessingMode mode = ((IPropertiesBag)userSettings).Get2<CoastlinesProcessingMode>("map.coastline.mode", CoastlinesProcessingMode.Loose);
-            if (mode == CoastlinesProcessingMode.Off)
+            if (mode == CoastlinesProcessingMode.Ignore)
             {
                 return;
             }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Valtenor.Geometry;
 using Valtenor.OsmLibrary;
-using Valtenor.OsmLibrary.Exceptions;
 using Valtenor.OsmLibrary.Features;
 using Valtenor.OsmLibrary.Graphs;
 using Valtenor.OsmLibrary.Specifications;

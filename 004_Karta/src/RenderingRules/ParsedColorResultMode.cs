@@ -7,5 +7,6 @@ namespace Karta.RenderingRules {
         ColorOk,
         MissingHash,
         InvalidColor,
+        Full = ColorOk,
     }
 }

@@ -2,6 +2,7 @@ using Valtenor.Common.Props;
 using Valtenor.Common.Props.PropertyTypes;
 using Valtenor.OsmLibrary.Properties;
 using Karta.MapElements;
+using Karta.MapElements.ShapeDefinitions;
 using Karta.Painting;
 using Karta.RenderingRules.PropertyTypes;
 

@@ -260,7 +260,7 @@ namespace Karta.WinForms
         {
             switch (message.EventType)
             {
-                case MapEventType.Changed:
+                case MapEventType.RedrawMap:
                     RefreshDisplay();
                     break;
             }
@@ -270,10 +270,10 @@ namespace Karta.WinForms
         {
             switch (message.EventType)
             {
-                case GenericGuiEventType.EnterTaskRunningMode:
+                case GenericGuiEventType.EnteredModalMode:
                     EnterTaskRunningMode();
                     break;
-                case GenericGuiEventType.ExitTaskRunningMode:
+                case GenericGuiEventType.ExitedModalMode:
                     ExitTaskRunningMode();
                     break;
             }

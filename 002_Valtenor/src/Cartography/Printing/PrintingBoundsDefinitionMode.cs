@@ -7,6 +7,16 @@ namespace Valtenor.Cartography.Printing
 	{
 		Uninitialized,
 		FixedPaperSize,
-		FixedMapArea
+		FixedMapArea,
+
+		/// <summary>
+		/// Older names used by some callers: Undefined is Uninitialized, FixedSize and
+		/// CenterWithFixedSize (a fixed paper frame kept around its centre) are FixedPaperSize,
+		/// FixedScale (the free-style mode) is FixedMapArea.
+		/// </summary>
+		Undefined = Uninitialized,
+		FixedSize = FixedPaperSize,
+		CenterWithFixedSize = FixedPaperSize,
+		FixedScale = FixedMapArea
 	}
 }

@@ -1,10 +1,6 @@
 using Valtenor.Common;
-using Valtenor.Common.CollectionsNumerical.TwoDimensional;
 using Valtenor.Common.FileSystem;
 using Valtenor.Common.Tasks;
-using Valtenor.Geospatial.Math;
-using Valtenor.Geospatial.Model;
-using Valtenor.Geospatial.Util;
 using Karta.D3.Collada.ColladaXml;
 using System;
 using System.Collections.Generic;

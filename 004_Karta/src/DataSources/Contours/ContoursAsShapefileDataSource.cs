@@ -79,7 +79,7 @@ namespace Karta.DataSources.Contours {
 				if(currentShape is PolyLine) {
 					// Records are matched to shapes by index, so shapes and records must line up
 					// one to one.
-					var elevation=(double)shapefile.Attributes.Records[shp][elevationFieldIdx];
+					var elevation=System.Convert.ToDouble(shapefile.Attributes.Records[shp][elevationFieldIdx], System.Globalization.CultureInfo.InvariantCulture);
 					// Keeps only elevations that are multiples of the interval, allowing for
 					// floating point error. For example, with an interval of 20, 100 is kept and
 					// 110 is dropped.

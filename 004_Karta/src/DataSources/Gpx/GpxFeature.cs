@@ -5,7 +5,6 @@ using System.Reflection;
 using Valtenor.Geometry;
 using Valtenor.OsmLibrary;
 using Valtenor.OsmLibrary.Features;
-using Valtenor.OsmLibrary.Geometry;
 using Valtenor.OsmLibrary.Specifications;
 using log4net;
 using System.Diagnostics.CodeAnalysis;

@@ -53,9 +53,10 @@ namespace Karta.MapElements.ShapeDefinitions
 					IShapeDefinitionCommand command = null;
 					switch (commandId)
 					{
-						// Ids are case-sensitive. "a", "l" and "m" have no upper-case form, so "A"
-						// goes to the unrecognized branch.
+						// Ids are case-sensitive; each has a lower- and an upper-case form, the
+						// upper-case one being what ShapeDefinitionWriter writes.
 						case "a":
+						case "A":
 							command = ParseArcCommand(commandArgs);
 							break;
 						case "f":
@@ -63,11 +64,13 @@ namespace Karta.MapElements.ShapeDefinitions
 							command = ParseFillColorCommand(commandArgs);
 							break;
 						case "l":
+						case "L":
 						// An empty id comes from a line such as ":1,2" and is taken as line-to.
 						case "":
 							command = ParseLineToCommand(commandArgs);
 							break;
 						case "m":
+						case "M":
 							command = ParseMoveToCommand(commandArgs);
 							break;
 						case "p":

@@ -4,8 +4,6 @@ namespace Karta.MapLabeling.AutoLabelPlacement
     using System.Collections.Generic;
     using Valtenor.Cartography.AutoLabelPlacement;
     using Valtenor.Geometry;
-    using Valtenor.Geometry.Partitioning;
-    using Filtering.AreaFiltering;
 
     /// <summary>
     /// Base for placements that put label boxes on a circle around a point symbol; subclasses fill

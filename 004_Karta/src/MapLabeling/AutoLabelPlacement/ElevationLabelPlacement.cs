@@ -5,8 +5,6 @@ namespace Karta.MapLabeling.AutoLabelPlacement
     using System;
     using Valtenor.Cartography.AutoLabelPlacement;
     using Valtenor.Geometry;
-    using Valtenor.Geometry.Partitioning;
-    using Filtering.AreaFiltering;
     using System.Diagnostics.CodeAnalysis;
 
     /// <summary>

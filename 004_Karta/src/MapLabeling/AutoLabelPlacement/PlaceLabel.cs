@@ -1,7 +1,5 @@
 using Valtenor.Cartography.AutoLabelPlacement;
 using Valtenor.Geometry;
-using Valtenor.Geometry.Partitioning;
-using Karta.Filtering.AreaFiltering;
 
 namespace Karta.MapLabeling.AutoLabelPlacement
 {

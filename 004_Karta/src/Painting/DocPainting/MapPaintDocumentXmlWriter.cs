@@ -389,7 +389,7 @@ namespace Karta.Painting.DocPainting
                     case "fill-hatch":
                     case "line-hatch":
                         HatchStyle hatch = (HatchStyle)item.Value;
-                        if (hatch == HatchStyle.Empty)
+                        if (hatch == HatchStyle.Solid)
                         {
                             continue;
                         }
@@ -478,7 +478,7 @@ namespace Karta.Painting.DocPainting
                     case "line-end-cap":
                     case "line-start-cap":
                         LineCap cap = (LineCap)item.Value;
-                        if (cap == LineCap.Flat)
+                        if (cap == LineCap.None)
                         {
                             continue;
                         }

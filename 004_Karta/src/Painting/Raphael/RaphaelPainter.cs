@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using Valtenor.Cartography;
-using Valtenor.Cartography.Typography;
 using Valtenor.Geometry;
 using Valtenor.Geometry.Algorithms.Polylines.Analysis;
 using Valtenor.Rasters;

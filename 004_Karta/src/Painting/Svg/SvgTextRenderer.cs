@@ -3,7 +3,6 @@ using System.Linq;
 using Valtenor.Cartography;
 using Valtenor.Geometry;
 using Valtenor.Geometry.Algorithms.Polylines.Analysis;
-using Valtenor.Geometry.Projected.Algorithms;
 using Karta.Painting.DocPainting.Commands;
 using Karta.Painting.Svg.SvgDom;
 

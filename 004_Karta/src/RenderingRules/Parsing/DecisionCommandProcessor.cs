@@ -1,5 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using Valtenor.Common.Extensions;
 using Valtenor.Common.Parsing;
 
 namespace Karta.RenderingRules.Parsing

@@ -1,4 +1,3 @@
-using Karta.Symbology;
 using Valtenor.Common.Parsing;
 
 namespace Karta.RenderingRules.Parsing

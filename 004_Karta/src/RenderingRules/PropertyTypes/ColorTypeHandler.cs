@@ -26,7 +26,7 @@ namespace Karta.RenderingRules.PropertyTypes
 			return ReadColorComposite(name, value);
 		}
 
-		private static int ReadColorComposite(string name, string value)
+		private int ReadColorComposite(string name, string value)
 		{
 			// Splits on spaces only; tabs stay inside a part.
 			var parts = value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);

@@ -8,7 +8,6 @@ using Valtenor.Common.Tasks;
 using Valtenor.Geometry;
 using Valtenor.Imaging;
 using Valtenor.Imaging.Algorithms.Resampling;
-using Karta.DataSources.Imaging;
 using Karta.DataSources.WebMaps;
 using Karta.Scripting.Parameters;
 

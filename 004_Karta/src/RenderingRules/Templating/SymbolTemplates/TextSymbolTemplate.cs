@@ -1,6 +1,7 @@
 using Karta.MapElements;
 using Karta.Extensibility;
 using Valtenor.OsmLibrary;
+using PaintableFeatureTypes = Valtenor.OsmLibrary.Features.FeatureTypes;
 
 namespace Karta.RenderingRules.Templating.SymbolTemplates
 {

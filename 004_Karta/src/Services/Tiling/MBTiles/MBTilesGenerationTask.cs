@@ -8,12 +8,10 @@ using System.Windows;
 using Valtenor.Common.FileSystem;
 using Valtenor.Common.Misc;
 using Valtenor.Common.Tasks;
-using Valtenor.Common.Tasks.Commands.PublicDomain;
 using Valtenor.Geometry;
 using Valtenor.Imaging;
 using Valtenor.Imaging.Algorithms.Resampling;
 using Karta.DataSources.WebMaps;
-using Karta.Rendering;
 using Karta.Scripting;
 using Karta.Scripting.Parameters;
 
