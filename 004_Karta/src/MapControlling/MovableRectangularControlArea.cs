@@ -64,8 +64,8 @@ namespace Karta.MapControlling
 		public bool ProcessControlEvent(MapControllerEvent mapControllerEvent)
 		{
 			stateMachine.FireEvent(mapControllerEvent);
-			// Stays active while the state is not the enum default.
-			return stateMachine.CurrentState != default(ElementManipulationState);
+			// Stays active while manipulating; true hands control back.
+			return stateMachine.CurrentState != ElementManipulationState.Manipulating;
 		}
 
 		public void RegisterSelectionHandle(IDisplayHighlighter displayHighlighter)

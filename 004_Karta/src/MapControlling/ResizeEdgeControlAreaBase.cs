@@ -38,8 +38,8 @@ namespace Karta.MapControlling
 		public override bool ProcessControlEvent(MapControllerEvent mapControllerEvent)
 		{
 			stateMachine.FireEvent(mapControllerEvent);
-			// Returns true in every state except NotInManipulation.
-			return stateMachine.CurrentState != ElementManipulationState.NotInManipulation;
+			// Returns true once the manipulation is confirmed or aborted, which hands control back.
+			return stateMachine.CurrentState != ElementManipulationState.Manipulating;
 		}
 
 		public virtual void OnManipulationEnter()

@@ -39,7 +39,8 @@ namespace Karta.MapControlling
 		public override bool ProcessControlEvent(MapControllerEvent mapControllerEvent)
 		{
 			stateMachine.FireEvent(mapControllerEvent);
-			return stateMachine.CurrentState != ElementManipulationState.NotInManipulation;
+			// True once the manipulation is confirmed or aborted, which hands control back.
+			return stateMachine.CurrentState != ElementManipulationState.Manipulating;
 		}
 
 		public virtual void OnManipulationEnter()
