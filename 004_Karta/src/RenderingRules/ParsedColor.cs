@@ -73,11 +73,6 @@ namespace Karta.RenderingRules
             return new ParsedColor(ParsedColorResultMode.InvalidColor, 0);
         }
 
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "{0} (#{1:x8})", resultMode, argb);
-        }
-
         private static bool TryParseHex(string hex, out int parsedArgb)
         {
             parsedArgb = 0;

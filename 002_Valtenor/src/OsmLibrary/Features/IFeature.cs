@@ -2,6 +2,7 @@ namespace Valtenor.OsmLibrary.Features
 {
     using System;
     using System.Collections.Generic;
+    using Valtenor.Geometry;
     using Valtenor.OsmLibrary.Specifications;
 
     /// <summary>
@@ -18,6 +19,11 @@ namespace Valtenor.OsmLibrary.Features
         /// Gets the spatial reference system of the element coordinates.
         /// </summary>
         int Srid { get; }
+
+        /// <summary>
+        /// Gets the bounds of the feature's elements, in the feature's spatial reference system.
+        /// </summary>
+        Bounds2 Bounds { get; }
 
         /// <summary>
         /// Gets the reference (name, types, specification) the feature was found for.

@@ -5,6 +5,7 @@ namespace Valtenor.OsmLibrary.Features
     using System.Linq;
     using log4net;
     using Valtenor.OsmLibrary.Graphs;
+    using Valtenor.Geometry;
     using Valtenor.OsmLibrary.Specifications;
 
     /// <summary>
@@ -44,6 +45,31 @@ namespace Valtenor.OsmLibrary.Features
         public int Srid
         {
             get { return 4326; }
+        }
+
+        /// <inheritdoc />
+        public Bounds2 Bounds
+        {
+            get
+            {
+                Bounds2 bounds = new Bounds2();
+                foreach (IFeaturePointElement point in this.points)
+                {
+                    bounds.ExtendWith(point.Bounds);
+                }
+
+                foreach (IFeaturePolylineElement polyline in this.GetPolylines(x => true, (a, b) => false, false))
+                {
+                    bounds.ExtendWith(polyline.Bounds);
+                }
+
+                foreach (IFeaturePolygonElement polygon in this.polygons)
+                {
+                    bounds.ExtendWith(polygon.Bounds);
+                }
+
+                return bounds;
+            }
         }
 
         /// <inheritdoc />

@@ -3,6 +3,7 @@ namespace Valtenor.OsmLibrary.Features
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using Valtenor.Geometry;
     using Valtenor.OsmLibrary.Specifications;
 
     /// <summary>
@@ -35,6 +36,31 @@ namespace Valtenor.OsmLibrary.Features
         public int Srid
         {
             get { return this.srid; }
+        }
+
+        /// <inheritdoc />
+        public Bounds2 Bounds
+        {
+            get
+            {
+                Bounds2 bounds = new Bounds2();
+                foreach (IFeaturePointElement point in this.points)
+                {
+                    bounds.ExtendWith(point.Bounds);
+                }
+
+                foreach (IFeaturePolylineElement polyline in this.GetPolylines(x => true, (a, b) => false, false))
+                {
+                    bounds.ExtendWith(polyline.Bounds);
+                }
+
+                foreach (IFeaturePolygonElement polygon in this.polygons)
+                {
+                    bounds.ExtendWith(polygon.Bounds);
+                }
+
+                return bounds;
+            }
         }
 
         /// <inheritdoc />

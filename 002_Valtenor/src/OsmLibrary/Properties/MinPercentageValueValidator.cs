@@ -1,6 +1,7 @@
 namespace Valtenor.OsmLibrary.Properties
 {
     using System.Globalization;
+    using Valtenor.Common.Props.PropertyTypes;
 
     /// <summary>
     /// Requires every percentage step of a value to be at least the limit.

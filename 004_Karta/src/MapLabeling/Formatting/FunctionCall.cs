@@ -17,11 +17,6 @@ namespace Karta.MapLabeling.Formatting
 			this.functionName = functionName;
 		}
 
-		public string FunctionName
-		{
-			get { return functionName; }
-		}
-
 		public IList<FunctionArgument> Arguments
 		{
 			get { return arguments; }

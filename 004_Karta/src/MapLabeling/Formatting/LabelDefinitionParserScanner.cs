@@ -21,7 +21,7 @@ namespace Karta.MapLabeling.Formatting
 		/// Scans the next token; at the end of the text, returns an end-of-text token (again on
 		/// each further call).
 		/// </summary>
-		public LabelDefinitionToken Scan()
+		private LabelDefinitionToken Scan()
 		{
 			while (pos < text.Length && char.IsWhiteSpace(text[pos]))
 				Advance();

@@ -16,11 +16,6 @@ namespace Karta.MapLabeling.Formatting
 			this.text = text;
 		}
 
-		public string Text
-		{
-			get { return text; }
-		}
-
 		public override void BuildText(StringBuilder textBuilder, ITaggedObject taggedObject, ILabelProcessingContext context)
 		{
 			textBuilder.Append(text);

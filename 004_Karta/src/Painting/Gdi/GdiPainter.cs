@@ -1000,11 +1000,14 @@ namespace Karta.Painting.Gdi
 				color = (int)Math.Round(opacity * 255) << 24;
 			}
 			color |= colorRgbValue & 0xFFFFFF;
-            if (!colorsCache.ContainsKey(color))
+            lock (colorsCache)
             {
-                colorsCache[color] = System.Drawing.Color.FromArgb(color);
+                if (!colorsCache.ContainsKey(color))
+                {
+                    colorsCache[color] = System.Drawing.Color.FromArgb(color);
+                }
+                return colorsCache[color];
             }
-			return colorsCache[color];
 		}
 
 		public static void SetPenDashStyle(Pen pen, DashStyle style, float[] lineDashes)
