@@ -534,13 +534,15 @@ namespace TreasureChest
                 registration.Instance = instance;
                 registration.HasInstance = true;
             }
-            foreach (Action<object> action in registration.OnCreate.ToList())
-            {
-                action(instance);
-            }
+            // Policies first: an OnCreateDo action may rely on what a policy gave the component
+            // (DemSourcesRegistry needs its settings before its built-in sources are registered).
             foreach (IAfterComponentCreatedPolicy policy in creationPolicies.ToList())
             {
                 policy.AfterCreated(instance, registration);
+            }
+            foreach (Action<object> action in registration.OnCreate.ToList())
+            {
+                action(instance);
             }
             return instance;
         }
