@@ -97,5 +97,49 @@ namespace Tests.Karta
                 File.Delete(svgzFile);
             }
         }
+
+        [Fact]
+        public void OutlinedTextSymbolHoldsItsGlyphsOnce()
+        {
+            var fileSystem = new DefaultFileSystem();
+            var applicationInfo = new ApplicationInfo();
+            MapPaintDocument document;
+            using (var painter = new MapPaintDocPainter(new GdiBitmapFileManager(fileSystem)))
+            {
+                painter.BeginPainting(true, new Bounds2(0, 0, 200, 100));
+                painter.BeginLayer("Labels");
+                var style = new PaintStyling();
+                style.Set("font-size", 12f);
+                style.Set("text-outline-width", 2f);
+                style.Set("text-outline-color", 0xFFFFFF);
+                painter.BeginGroup("label", style);
+                painter.DrawText("Bled", 100, 50, int.MaxValue, Alignment.Center, Alignment.Center);
+                painter.EndPainting();
+                document = painter.Document;
+            }
+
+            var textRenderer = new SvgTextRenderer(
+                new GdiTextFormatter(new FastGdiTextMeasurer(new KerningDatabase())),
+                new FastGdiTextMeasurer(new KerningDatabase()));
+            var converter = new SvgConverterForInkscape(applicationInfo, new GdiImageIconResourcePolicy(applicationInfo, fileSystem),
+                null, textRenderer, new ExternalImagesMapping(fileSystem));
+            ISvgDocument svgDocument = converter.ConvertToSvg(document, new SvgGeneratorSettings { ExternalImagesDestinationDir = Path.GetTempPath() });
+
+            string svgFile = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".svg");
+            try
+            {
+                new SvgWriter(fileSystem).Write(svgDocument, svgFile, false);
+                XElement root = XDocument.Load(svgFile).Root;
+
+                // The outline and the fill both use one symbol, which holds the text once.
+                XElement symbol = root.Element(Svg + "defs").Elements(Svg + "symbol").Single(s => s.Element(Svg + "text") != null);
+                Assert.Equal("Bled", symbol.Elements(Svg + "text").Single().Value);
+                Assert.Equal(2, root.Descendants(Svg + "use").Count(u => (string)u.Attribute(XLink + "href") == "#" + (string)symbol.Attribute("id")));
+            }
+            finally
+            {
+                File.Delete(svgFile);
+            }
+        }
     }
 }

@@ -1,5 +1,10 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
 using Valtenor.Common.Commands;
+using Valtenor.Common.Props;
 using Valtenor.MapProjections;
+using Deska.Mvp.Presenters;
 using Deska.Scripting;
 using Karta;
 using Karta.Host;
@@ -29,6 +34,23 @@ namespace Tests.Karta
                 Assert.False(printingBounds.IsExplicitlySet);
                 Assert.Throws<CommandParsingException>(
                     () => chest.Fetch<IScriptExecutor>().Instance.ExecuteCommand("no-such-command", CommandExecutionFlags.None));
+            }
+        }
+
+        [Fact]
+        public void SettingTheVisibleSettingOfThePropertiesWindowShowsIt()
+        {
+            using (Chest chest = KartaStart.CreateChest())
+            {
+                KartaStart.CreateMainMap(chest);
+                chest.Fetch<MainPresenter>();
+                Func<bool> propertiesShown = () => Application.OpenForms.Cast<Form>().Any(f => f.Text == "Properties" && f.Visible);
+                Assert.False(propertiesShown());
+
+                // What a menu switch bound to the setting does.
+                chest.Fetch<IUserSettings>().Instance.SetValue(PropertiesPresenter.SettingVisible, true);
+
+                Assert.True(propertiesShown());
             }
         }
     }

@@ -280,7 +280,7 @@ namespace Valtenor.MapProjections
       this.printingNavigator.CenterMapOnPoint(mapCenter);
       this.printingNavigator.SetMapScale(mapScale, 100);
       // setting the map bounds
-      this.mapBounds = ((RectangularGeometryBounds)this.projection.GetMapClippingBounds()).Bounds;
+      this.mapBounds = ((RectangularGeometryBounds)this.printingProjection.GetMapClippingBounds()).Bounds;
       // raising the event
       this.RaiseOnChangeEvent();
     }

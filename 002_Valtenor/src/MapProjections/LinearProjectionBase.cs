@@ -159,7 +159,7 @@ namespace Valtenor.MapProjections
                               };
       // The origin is the centre of the first cell, hence the half-cell offset; with a flipped Y
       // axis CellHeight is negative.
-      br.Origin = new PointD2(this.visibleBounds.MinX + br.CellWidth / 2, this.visibleBounds.MinY + br.CellHeight / 2);
+      br.Origin = new PointD2(this.visibleBounds.MinX + br.CellWidth / 2, (this.IsYAxisFlipped ? this.visibleBounds.MaxY : this.visibleBounds.MinY) + br.CellHeight / 2);
       return br;
     }
 

@@ -222,7 +222,7 @@ namespace Deska.Mvp
 				);
 			}
 			// Records that the window was closed, so the hidden state is kept after a restart.
-			if (userSettings != null)
+			if (userSettings != null && settingsPrefix != null)
 			{
 				userSettings.SetValue(SettingVisibility, false);
 			}

@@ -1,4 +1,5 @@
 using Valtenor.Common.Commands;
+using Valtenor.Common.Events;
 using Valtenor.Common.Props;
 using Valtenor.Common.Resources;
 using Valtenor.Geometry.Infrastructure;
@@ -6,6 +7,7 @@ using Valtenor.MapProjections;
 using Valtenor.SpatialReferencing;
 using Valtenor.Cartography;
 using Valtenor.Cartography.Printing;
+using Deska.Infrastructure;
 using Deska.Mvp;
 using Deska.Mvp.Presenters;
 using Deska.Mvp.Views;
@@ -69,6 +71,11 @@ namespace Karta.Host
                 .AddInstance<IPythonOutput>(new SimplePythonOutput())
                 .AddCustom.AllImplementationsOf<IUserCommand>().WithLifestyle<TransientLifestyle>().Done
                 .Done();
+
+            // Settings changes reach their listeners (the dockable windows' visibility, the map
+            // decorations) through the event aggregator.
+            ((DefaultEventAggregator)chest.Fetch<IEventAggregator>().Instance)
+                .ConfigureUserSettingsListening(chest.Fetch<IUserSettings>().Instance);
 
             // DefaultMap's constructor reads SrsGate.Wgs84LonLat.
             SrsGate.Initialize(chest.Fetch<ISrsRegistry>().Instance);

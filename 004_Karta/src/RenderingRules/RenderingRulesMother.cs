@@ -51,7 +51,7 @@ namespace Karta.RenderingRules
         /// </summary>
         public RenderingRulesMother ParseRulesFile(string fileName)
         {
-            return ParseRulesString(File.ReadAllText(fileName, Encoding.UTF8));
+            return ParseRulesString(File.ReadAllText(fileName, Encoding.UTF8), Path.GetDirectoryName(Path.GetFullPath(fileName)));
         }
 
         [SuppressMessage("Microsoft.Naming", "CA1720:IdentifiersShouldNotContainTypeNames", MessageId = "string")]

@@ -211,6 +211,10 @@ namespace Karta.Painting.Svg
                     "You cannot mix printing single characters and strings in one printing session.");
             }
             printingSingleCharacter = true;
+            // The fill pass reuses the outline pass's symbol, which already holds the glyphs.
+            if (currentTextPaintingMode == TextPaintingMode.PaintInner && currentStyle.IsTextOutlined() && !textSymbolsNotSupported) {
+                return;
+            }
             // Text far outside the view bounds is skipped, with margins of 1000 units on most
             // sides and 200 above.
             if (x + width + 1000 < 0 || x - docBuilder.ViewBounds.DeltaX > 1000 ||
@@ -255,6 +259,10 @@ namespace Karta.Painting.Svg
                     "You cannot mix printing single characters and strings in one printing session.");
             }
             printingSingleCharacter = false;
+            // The fill pass reuses the outline pass's symbol, which already holds the glyphs.
+            if (currentTextPaintingMode == TextPaintingMode.PaintInner && currentStyle.IsTextOutlined() && !textSymbolsNotSupported) {
+                return;
+            }
             if (x + width + 1000 < 0 || x - docBuilder.ViewBounds.DeltaX > 1000 ||
                 y + docBuilder.ViewBounds.DeltaY + 200 < 0 || y - docBuilder.ViewBounds.DeltaY > 1000) {
                 return; //Text is out of the display.
