@@ -4,6 +4,8 @@ namespace Valtenor.Common
     using System.Collections.Generic;
     using System.Globalization;
     using System.IO;
+    using System.Text;
+    using System.Text.RegularExpressions;
 
     /// <summary>
     /// String helpers.
@@ -48,6 +50,35 @@ namespace Valtenor.Common
                     yield return line;
                 }
             }
+        }
+
+        /// <summary>
+        /// Turns a wildcard pattern into a regular expression matching the whole text: '*' stands
+        /// for any run of characters and '?' for one character; other characters match themselves.
+        /// </summary>
+        /// <param name="pattern">The wildcard pattern.</param>
+        /// <returns>The regular expression.</returns>
+        public static string WildcardToRegex(string pattern)
+        {
+            StringBuilder regex = new StringBuilder("^");
+            foreach (char c in pattern)
+            {
+                if (c == '*')
+                {
+                    regex.Append(".*");
+                }
+                else if (c == '?')
+                {
+                    regex.Append('.');
+                }
+                else
+                {
+                    regex.Append(Regex.Escape(c.ToString()));
+                }
+            }
+
+            regex.Append('$');
+            return regex.ToString();
         }
     }
 }

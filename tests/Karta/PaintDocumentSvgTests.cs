@@ -26,7 +26,6 @@ namespace Tests.Karta
         public void RecordedPaintDocumentIsWrittenAsSvgAndSvgz()
         {
             var fileSystem = new DefaultFileSystem();
-            var applicationInfo = new ApplicationInfo();
             MapPaintDocument document;
             using (var painter = new MapPaintDocPainter(new GdiBitmapFileManager(fileSystem)))
             {
@@ -51,12 +50,7 @@ namespace Tests.Karta
                 document = painter.Document;
             }
 
-            var textRenderer = new SvgTextRenderer(
-                new GdiTextFormatter(new FastGdiTextMeasurer(new KerningDatabase())),
-                new FastGdiTextMeasurer(new KerningDatabase()));
-            var converter = new SvgConverterForInkscape(applicationInfo, new GdiImageIconResourcePolicy(applicationInfo, fileSystem),
-                null, textRenderer, new ExternalImagesMapping(fileSystem));
-            ISvgDocument svgDocument = converter.ConvertToSvg(document, new SvgGeneratorSettings { ExternalImagesDestinationDir = Path.GetTempPath() });
+            ISvgDocument svgDocument = ConvertToSvg(document, fileSystem);
 
             string svgFile = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".svg");
             string svgzFile = Path.ChangeExtension(svgFile, ".svgz");
@@ -102,7 +96,6 @@ namespace Tests.Karta
         public void OutlinedTextSymbolHoldsItsGlyphsOnce()
         {
             var fileSystem = new DefaultFileSystem();
-            var applicationInfo = new ApplicationInfo();
             MapPaintDocument document;
             using (var painter = new MapPaintDocPainter(new GdiBitmapFileManager(fileSystem)))
             {
@@ -118,12 +111,7 @@ namespace Tests.Karta
                 document = painter.Document;
             }
 
-            var textRenderer = new SvgTextRenderer(
-                new GdiTextFormatter(new FastGdiTextMeasurer(new KerningDatabase())),
-                new FastGdiTextMeasurer(new KerningDatabase()));
-            var converter = new SvgConverterForInkscape(applicationInfo, new GdiImageIconResourcePolicy(applicationInfo, fileSystem),
-                null, textRenderer, new ExternalImagesMapping(fileSystem));
-            ISvgDocument svgDocument = converter.ConvertToSvg(document, new SvgGeneratorSettings { ExternalImagesDestinationDir = Path.GetTempPath() });
+            ISvgDocument svgDocument = ConvertToSvg(document, fileSystem);
 
             string svgFile = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".svg");
             try
@@ -140,6 +128,17 @@ namespace Tests.Karta
             {
                 File.Delete(svgFile);
             }
+        }
+
+        private static ISvgDocument ConvertToSvg(MapPaintDocument document, IFileSystem fileSystem)
+        {
+            var applicationInfo = new ApplicationInfo();
+            var textRenderer = new SvgTextRenderer(
+                new GdiTextFormatter(new FastGdiTextMeasurer(new KerningDatabase())),
+                new FastGdiTextMeasurer(new KerningDatabase()));
+            var converter = new SvgConverterForInkscape(applicationInfo, new GdiImageIconResourcePolicy(applicationInfo, fileSystem),
+                null, textRenderer, new ExternalImagesMapping(fileSystem));
+            return converter.ConvertToSvg(document, new SvgGeneratorSettings { ExternalImagesDestinationDir = Path.GetTempPath() });
         }
     }
 }

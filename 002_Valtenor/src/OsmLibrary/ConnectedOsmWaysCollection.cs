@@ -162,16 +162,7 @@ namespace Valtenor.OsmLibrary
         /// <param name="reversed">If <c>true</c>, the way is walked from its last node.</param>
         public void AppendWay(OsmWay way, bool reversed)
         {
-            if (way == null)
-            {
-                throw new ArgumentNullException("way");
-            }
-
-            List<long> wayNodes = new List<long>(way.Nodes);
-            if (reversed)
-            {
-                wayNodes.Reverse();
-            }
+            List<long> wayNodes = NodesOf(way, reversed);
 
             if (this.nodes.Count > 0 && wayNodes.Count > 0)
             {
@@ -197,16 +188,7 @@ namespace Valtenor.OsmLibrary
         /// <param name="reversed">If <c>true</c>, the way is walked from its last node.</param>
         public void PrependWay(OsmWay way, bool reversed)
         {
-            if (way == null)
-            {
-                throw new ArgumentNullException("way");
-            }
-
-            List<long> wayNodes = new List<long>(way.Nodes);
-            if (reversed)
-            {
-                wayNodes.Reverse();
-            }
+            List<long> wayNodes = NodesOf(way, reversed);
 
             if (this.nodes.Count > 0 && wayNodes.Count > 0)
             {
@@ -234,6 +216,25 @@ namespace Valtenor.OsmLibrary
         public string GetTagValue(string key)
         {
             return this.constituentWays.Count > 0 ? this.constituentWays[0].GetTagValue(key) : null;
+        }
+
+        /// <summary>
+        /// The way's nodes in the order it is walked.
+        /// </summary>
+        private static List<long> NodesOf(OsmWay way, bool reversed)
+        {
+            if (way == null)
+            {
+                throw new ArgumentNullException("way");
+            }
+
+            List<long> wayNodes = new List<long>(way.Nodes);
+            if (reversed)
+            {
+                wayNodes.Reverse();
+            }
+
+            return wayNodes;
         }
     }
 }

@@ -5,27 +5,19 @@ namespace Valtenor.OsmLibrary
     using System.Globalization;
     using System.IO;
     using System.Xml;
-    using log4net;
-    using Valtenor.Common.FileSystem;
-    using Valtenor.Common.Tasks;
     using Valtenor.Geometry;
 
     /// <summary>
     /// Reads OSM XML files (API 0.5/0.6, JOSM files included) into an <see cref="IOsmDataStorage"/>.
     /// </summary>
-    public class OsmXmlReader : IOsmReader
+    public class OsmXmlReader : OsmReaderBase
     {
-        private static readonly ILog log = LogManager.GetLogger(typeof(OsmXmlReader));
-
         /// <summary>
         /// How many elements are read between two checks for cancellation and progress.
         /// </summary>
         private const int ElementsBetweenChecks = 10000;
 
-        private OsmReaderSettings settings;
         private bool allowCancellation = true;
-        private ITaskExecutionContext taskExecutionContext;
-        private bool disposed;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="OsmXmlReader"/> class with default settings.
@@ -40,17 +32,9 @@ namespace Valtenor.OsmLibrary
         /// </summary>
         /// <param name="settings">The reader settings.</param>
         public OsmXmlReader(OsmReaderSettings settings)
+            : base("XML")
         {
-            this.settings = settings;
-        }
-
-        /// <summary>
-        /// Gets or sets the reader settings. <c>null</c> means the defaults.
-        /// </summary>
-        public OsmReaderSettings Settings
-        {
-            get { return this.settings; }
-            set { this.settings = value; }
+            this.Settings = settings;
         }
 
         /// <summary>
@@ -64,40 +48,8 @@ namespace Valtenor.OsmLibrary
         }
 
         /// <inheritdoc />
-        public ITaskExecutionContext TaskExecutionContext
+        protected override void ReadIntoSession(Stream stream, IOsmDataBulkInsertSession session, OsmReaderSettings readerSettings)
         {
-            get { return this.taskExecutionContext; }
-            set { this.taskExecutionContext = value; }
-        }
-
-        /// <inheritdoc />
-        public void Read(string osmFileName, IFileSystem fileSystem, IOsmDataStorage osmDataStorage)
-        {
-            if (log.IsInfoEnabled)
-            {
-                log.InfoFormat("Reading OSM XML file '{0}'", osmFileName);
-            }
-
-            using (Stream stream = fileSystem.OpenFileToRead(osmFileName))
-            {
-                this.Read(stream, osmDataStorage);
-            }
-        }
-
-        /// <inheritdoc />
-        public void Read(Stream stream, IOsmDataStorage osmDataStorage)
-        {
-            if (stream == null)
-            {
-                throw new ArgumentNullException("stream");
-            }
-
-            if (osmDataStorage == null)
-            {
-                throw new ArgumentNullException("osmDataStorage");
-            }
-
-            OsmReaderSettings readerSettings = this.settings ?? new OsmReaderSettings();
             XmlReaderSettings xmlSettings = new XmlReaderSettings
             {
                 IgnoreComments = true,
@@ -106,7 +58,6 @@ namespace Valtenor.OsmLibrary
                 DtdProcessing = DtdProcessing.Ignore,
             };
 
-            IOsmDataBulkInsertSession session = osmDataStorage.StartBulkInsertSession(false);
             try
             {
                 using (XmlReader xmlReader = XmlReader.Create(stream, xmlSettings))
@@ -121,7 +72,7 @@ namespace Valtenor.OsmLibrary
 
                         if (++elementsRead % ElementsBetweenChecks == 0)
                         {
-                            this.CheckAbortAndReportProgress(stream);
+                            this.CheckAbortAndReportProgress(stream, this.allowCancellation);
                         }
 
                         switch (xmlReader.LocalName)
@@ -166,50 +117,6 @@ namespace Valtenor.OsmLibrary
             catch (XmlException ex)
             {
                 throw new InvalidDataException(string.Format(CultureInfo.InvariantCulture, "The OSM XML data is invalid: {0}", ex.Message), ex);
-            }
-            finally
-            {
-                session.Dispose();
-                osmDataStorage.EndBulkInsertSession();
-            }
-        }
-
-        /// <summary>
-        /// Disposes the reader.
-        /// </summary>
-        public void Dispose()
-        {
-            this.Dispose(true);
-            GC.SuppressFinalize(this);
-        }
-
-        /// <summary>
-        /// Marks the reader as disposed; it holds no resources between reads.
-        /// </summary>
-        /// <param name="disposing">True if releasing managed resources.</param>
-        protected virtual void Dispose(bool disposing)
-        {
-            if (!this.disposed)
-            {
-                this.disposed = true;
-            }
-        }
-
-        private void CheckAbortAndReportProgress(Stream stream)
-        {
-            if (this.taskExecutionContext == null)
-            {
-                return;
-            }
-
-            if (this.allowCancellation && this.taskExecutionContext.ShouldAbort)
-            {
-                throw new TaskAbortedException();
-            }
-
-            if (stream.CanSeek && stream.Length > 0)
-            {
-                this.taskExecutionContext.ReportProgress((int)(stream.Position * 100 / stream.Length));
             }
         }
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Text;
 using System.Text.RegularExpressions;
+using Valtenor.Common;
 using Valtenor.OsmLibrary.Features;
 
 namespace Karta.RenderingRules
@@ -21,7 +21,7 @@ namespace Karta.RenderingRules
             this.selectorText = selectorText;
             foreach (string namePattern in namePatterns)
             {
-                patterns.Add(new Regex(WildcardToRegex(namePattern), RegexOptions.IgnoreCase | RegexOptions.CultureInvariant));
+                patterns.Add(new Regex(StringEx.WildcardToRegex(namePattern), RegexOptions.IgnoreCase | RegexOptions.CultureInvariant));
             }
         }
 
@@ -47,28 +47,6 @@ namespace Karta.RenderingRules
         public override string ToString()
         {
             return selectorText;
-        }
-
-        private static string WildcardToRegex(string namePattern)
-        {
-            var regex = new StringBuilder("^");
-            foreach (char c in namePattern)
-            {
-                if (c == '*')
-                {
-                    regex.Append(".*");
-                }
-                else if (c == '?')
-                {
-                    regex.Append('.');
-                }
-                else
-                {
-                    regex.Append(Regex.Escape(c.ToString()));
-                }
-            }
-            regex.Append('$');
-            return regex.ToString();
         }
     }
 }

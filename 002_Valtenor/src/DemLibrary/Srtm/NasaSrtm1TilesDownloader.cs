@@ -33,13 +33,5 @@ namespace Valtenor.DemLibrary.Srtm
 		{
 			return "Region_0" + indexCellValue.ToString(CultureInfo.InvariantCulture);
 		}
-
-		/// <summary>
-		/// For example, (-71, 44) gives "N44W071.hgt.zip".
-		/// </summary>
-		protected override string CalculateCellRemoteZipFileName(SrtmCell cell)
-		{
-			return SrtmDirectoryTilesFetcher.GetCellFileName(cell) + ".zip";
-		}
 	}
 }

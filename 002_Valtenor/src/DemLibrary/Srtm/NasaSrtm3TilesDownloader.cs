@@ -32,13 +32,5 @@ namespace Valtenor.DemLibrary.Srtm
 		{
 			return ((Srtm3ContinentalRegion)indexCellValue).ToString();
 		}
-
-		/// <summary>
-		/// For example, (-71, 44) gives "N44W071.hgt.zip".
-		/// </summary>
-		protected override string CalculateCellRemoteZipFileName(SrtmCell cell)
-		{
-			return SrtmDirectoryTilesFetcher.GetCellFileName(cell) + ".zip";
-		}
 	}
 }

@@ -54,7 +54,14 @@ namespace Valtenor.DemLibrary.Srtm
 		/// </summary>
 		protected abstract string GetCellRemoteLocation(int indexCellValue);
 
-		protected abstract string CalculateCellRemoteZipFileName(SrtmCell cell);
+		/// <summary>
+		/// The name of a cell's zip file on the server; by default the cell's file name with ".zip",
+		/// for example, (-71, 44) gives "N44W071.hgt.zip".
+		/// </summary>
+		protected virtual string CalculateCellRemoteZipFileName(SrtmCell cell)
+		{
+			return SrtmDirectoryTilesFetcher.GetCellFileName(cell) + ".zip";
+		}
 
 		public void Initialize(DemRasterSourceBase demRasterSource)
 		{

@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
-using System.Xml;
+using System.Linq;
 using System.Xml.Serialization;
 using Valtenor.GpsLibrary.Gpx.Schema10;
 
@@ -34,16 +33,7 @@ namespace Valtenor.GpsLibrary.Gpx
 				{
 					var route = new Track(TrackType.PlannedRoute);
 					FillTrack(route, rte.name, rte.cmt, rte.desc, rte.src, rte.url, rte.urlname, rte.number);
-					var segment = new TrackSegment();
-					if (rte.rtept != null)
-					{
-						foreach (gpxWpt rtept in rte.rtept)
-						{
-							segment.AddPoint(ToTrackPoint(rtept));
-						}
-					}
-
-					route.AddSegment(segment);
+					route.AddSegment(GpxTranslation.ReadSegment<gpxWpt>(rte.rtept, ToTrackPoint));
 					gpxFile.AddRoute(route);
 				}
 			}
@@ -58,16 +48,7 @@ namespace Valtenor.GpsLibrary.Gpx
 					{
 						foreach (gpxTrkTrkseg trkseg in trk.trkseg)
 						{
-							var segment = new TrackSegment();
-							if (trkseg.trkpt != null)
-							{
-								foreach (gpxTrkTrksegTrkpt trkpt in trkseg.trkpt)
-								{
-									segment.AddPoint(ToTrackPoint(trkpt));
-								}
-							}
-
-							track.AddSegment(segment);
+							track.AddSegment(GpxTranslation.ReadSegment<gpxTrkTrksegTrkpt>(trkseg.trkpt, ToTrackPoint));
 						}
 					}
 
@@ -92,24 +73,9 @@ namespace Valtenor.GpsLibrary.Gpx
 				};
 			}
 
-			var waypoints = new List<gpxWpt>();
-			foreach (ITrackPoint waypoint in gpxFile.Waypoints)
-			{
-				waypoints.Add(ToWpt(waypoint));
-			}
-
 			var routes = new List<gpxRte>();
 			foreach (ITrack route in gpxFile.Routes)
 			{
-				var rtepts = new List<gpxWpt>();
-				foreach (ITrackSegment segment in route.Segments)
-				{
-					foreach (ITrackPoint point in segment.Points)
-					{
-						rtepts.Add(ToWpt(point));
-					}
-				}
-
 				Link link = route.Links.Count > 0 ? route.Links[0] : null;
 				routes.Add(new gpxRte
 				{
@@ -119,8 +85,8 @@ namespace Valtenor.GpsLibrary.Gpx
 					src = route.SourceOfData,
 					url = link != null ? link.Href : null,
 					urlname = link != null ? link.Text : null,
-					number = ToNumber(route.TrackNumber),
-					rtept = rtepts.ToArray(),
+					number = GpxTranslation.ToNumber(route.TrackNumber),
+					rtept = GpxTranslation.WritePoints(route.Segments.SelectMany(segment => segment.Points), ToWpt),
 				});
 			}
 
@@ -130,13 +96,7 @@ namespace Valtenor.GpsLibrary.Gpx
 				var trksegs = new List<gpxTrkTrkseg>();
 				foreach (ITrackSegment segment in track.Segments)
 				{
-					var trkpts = new List<gpxTrkTrksegTrkpt>();
-					foreach (ITrackPoint point in segment.Points)
-					{
-						trkpts.Add(ToTrkpt(point));
-					}
-
-					trksegs.Add(new gpxTrkTrkseg { trkpt = trkpts.ToArray() });
+					trksegs.Add(new gpxTrkTrkseg { trkpt = GpxTranslation.WritePoints(segment.Points, ToTrkpt) });
 				}
 
 				Link link = track.Links.Count > 0 ? track.Links[0] : null;
@@ -148,29 +108,21 @@ namespace Valtenor.GpsLibrary.Gpx
 					src = track.SourceOfData,
 					url = link != null ? link.Href : null,
 					urlname = link != null ? link.Text : null,
-					number = ToNumber(track.TrackNumber),
+					number = GpxTranslation.ToNumber(track.TrackNumber),
 					trkseg = trksegs.ToArray(),
 				});
 			}
 
-			data.wpt = waypoints.ToArray();
+			data.wpt = GpxTranslation.WritePoints(gpxFile.Waypoints, ToWpt);
 			data.rte = routes.ToArray();
 			data.trk = tracks.ToArray();
 
-			var settings = new XmlWriterSettings { Indent = true };
-			using (XmlWriter writer = XmlWriter.Create(fileName, settings))
-			{
-				serializer.Serialize(writer, data);
-			}
+			GpxTranslation.WriteXml(serializer, data, fileName);
 		}
 
 		private static void FillTrack(Track track, string name, string cmt, string desc, string src, string url, string urlname, string number)
 		{
-			track.Name = name;
-			track.Comment = cmt;
-			track.Description = desc;
-			track.SourceOfData = src;
-			track.TrackNumber = ParseNumber(number);
+			GpxTranslation.FillTrack(track, name, cmt, desc, src, number);
 			if (url != null)
 			{
 				track.Links.Add(new Link(url, urlname));
@@ -193,7 +145,7 @@ namespace Valtenor.GpsLibrary.Gpx
 				Symbol = wpt.sym,
 				PointType = wpt.type,
 				FixType = wpt.fixSpecified ? GpxFixTypes.ToText(wpt.fix) : null,
-				NumberOfSatellites = ParseNumber(wpt.sat),
+				NumberOfSatellites = GpxTranslation.ParseNumber(wpt.sat),
 				HorizontalDilutionOfPrecision = wpt.hdopSpecified ? wpt.hdop : (decimal?)null,
 				VerticalDilutionOfPrecision = wpt.vdopSpecified ? wpt.vdop : (decimal?)null,
 				PositionDilutionOfPrecision = wpt.pdopSpecified ? wpt.pdop : (decimal?)null,
@@ -218,7 +170,7 @@ namespace Valtenor.GpsLibrary.Gpx
 				Symbol = trkpt.sym,
 				PointType = trkpt.type,
 				FixType = trkpt.fixSpecified ? GpxFixTypes.ToText(trkpt.fix) : null,
-				NumberOfSatellites = ParseNumber(trkpt.sat),
+				NumberOfSatellites = GpxTranslation.ParseNumber(trkpt.sat),
 				HorizontalDilutionOfPrecision = trkpt.hdopSpecified ? trkpt.hdop : (decimal?)null,
 				VerticalDilutionOfPrecision = trkpt.vdopSpecified ? trkpt.vdop : (decimal?)null,
 				PositionDilutionOfPrecision = trkpt.pdopSpecified ? trkpt.pdop : (decimal?)null,
@@ -253,7 +205,7 @@ namespace Valtenor.GpsLibrary.Gpx
 				type = point.PointType,
 				fix = fix,
 				fixSpecified = fixSpecified,
-				sat = ToNumber(point.NumberOfSatellites),
+				sat = GpxTranslation.ToNumber(point.NumberOfSatellites),
 				hdop = point.HorizontalDilutionOfPrecision.GetValueOrDefault(),
 				hdopSpecified = point.HorizontalDilutionOfPrecision.HasValue,
 				vdop = point.VerticalDilutionOfPrecision.GetValueOrDefault(),
@@ -292,7 +244,7 @@ namespace Valtenor.GpsLibrary.Gpx
 				type = point.PointType,
 				fix = fix,
 				fixSpecified = fixSpecified,
-				sat = ToNumber(point.NumberOfSatellites),
+				sat = GpxTranslation.ToNumber(point.NumberOfSatellites),
 				hdop = point.HorizontalDilutionOfPrecision.GetValueOrDefault(),
 				hdopSpecified = point.HorizontalDilutionOfPrecision.HasValue,
 				vdop = point.VerticalDilutionOfPrecision.GetValueOrDefault(),
@@ -303,17 +255,6 @@ namespace Valtenor.GpsLibrary.Gpx
 				ageofdgpsdataSpecified = point.AgeOfGpsData.HasValue,
 				dgpsid = point.DgpsId,
 			};
-		}
-
-		private static int? ParseNumber(string text)
-		{
-			int value;
-			return int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : (int?)null;
-		}
-
-		private static string ToNumber(int? value)
-		{
-			return value.HasValue ? value.Value.ToString(CultureInfo.InvariantCulture) : null;
 		}
 	}
 }

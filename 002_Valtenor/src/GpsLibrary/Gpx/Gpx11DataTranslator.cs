@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
-using System.Xml;
+using System.Linq;
 using System.Xml.Serialization;
 using Valtenor.GpsLibrary.Gpx.Schema11;
 
@@ -33,16 +32,7 @@ namespace Valtenor.GpsLibrary.Gpx
 				{
 					var route = new Track(TrackType.PlannedRoute);
 					FillTrack(route, rte.name, rte.cmt, rte.desc, rte.src, rte.link, rte.number, rte.type);
-					var segment = new TrackSegment();
-					if (rte.rtept != null)
-					{
-						foreach (wptType rtept in rte.rtept)
-						{
-							segment.AddPoint(ToTrackPoint(rtept));
-						}
-					}
-
-					route.AddSegment(segment);
+					route.AddSegment(GpxTranslation.ReadSegment<wptType>(rte.rtept, ToTrackPoint));
 					gpxFile.AddRoute(route);
 				}
 			}
@@ -57,16 +47,7 @@ namespace Valtenor.GpsLibrary.Gpx
 					{
 						foreach (trksegType trkseg in trk.trkseg)
 						{
-							var segment = new TrackSegment();
-							if (trkseg.trkpt != null)
-							{
-								foreach (wptType trkpt in trkseg.trkpt)
-								{
-									segment.AddPoint(ToTrackPoint(trkpt));
-								}
-							}
-
-							track.AddSegment(segment);
+							track.AddSegment(GpxTranslation.ReadSegment<wptType>(trkseg.trkpt, ToTrackPoint));
 						}
 					}
 
@@ -94,24 +75,9 @@ namespace Valtenor.GpsLibrary.Gpx
 				};
 			}
 
-			var waypoints = new List<wptType>();
-			foreach (ITrackPoint waypoint in gpxFile.Waypoints)
-			{
-				waypoints.Add(ToWpt(waypoint));
-			}
-
 			var routes = new List<rteType>();
 			foreach (ITrack route in gpxFile.Routes)
 			{
-				var rtepts = new List<wptType>();
-				foreach (ITrackSegment segment in route.Segments)
-				{
-					foreach (ITrackPoint point in segment.Points)
-					{
-						rtepts.Add(ToWpt(point));
-					}
-				}
-
 				routes.Add(new rteType
 				{
 					name = route.Name,
@@ -119,9 +85,9 @@ namespace Valtenor.GpsLibrary.Gpx
 					desc = route.Description,
 					src = route.SourceOfData,
 					link = ToLinks(route.Links),
-					number = ToNumber(route.TrackNumber),
+					number = GpxTranslation.ToNumber(route.TrackNumber),
 					type = route.TrackTypeString,
-					rtept = rtepts.ToArray(),
+					rtept = GpxTranslation.WritePoints(route.Segments.SelectMany(segment => segment.Points), ToWpt),
 				});
 			}
 
@@ -131,13 +97,7 @@ namespace Valtenor.GpsLibrary.Gpx
 				var trksegs = new List<trksegType>();
 				foreach (ITrackSegment segment in track.Segments)
 				{
-					var trkpts = new List<wptType>();
-					foreach (ITrackPoint point in segment.Points)
-					{
-						trkpts.Add(ToWpt(point));
-					}
-
-					trksegs.Add(new trksegType { trkpt = trkpts.ToArray() });
+					trksegs.Add(new trksegType { trkpt = GpxTranslation.WritePoints(segment.Points, ToWpt) });
 				}
 
 				tracks.Add(new trkType
@@ -147,36 +107,28 @@ namespace Valtenor.GpsLibrary.Gpx
 					desc = track.Description,
 					src = track.SourceOfData,
 					link = ToLinks(track.Links),
-					number = ToNumber(track.TrackNumber),
+					number = GpxTranslation.ToNumber(track.TrackNumber),
 					type = track.TrackTypeString,
 					trkseg = trksegs.ToArray(),
 				});
 			}
 
-			data.wpt = waypoints.ToArray();
+			data.wpt = GpxTranslation.WritePoints(gpxFile.Waypoints, ToWpt);
 			data.rte = routes.ToArray();
 			data.trk = tracks.ToArray();
 
-			var settings = new XmlWriterSettings { Indent = true };
-			using (XmlWriter writer = XmlWriter.Create(fileName, settings))
-			{
-				serializer.Serialize(writer, data);
-			}
+			GpxTranslation.WriteXml(serializer, data, fileName);
 		}
 
 		private static void FillTrack(Track track, string name, string cmt, string desc, string src, linkType[] links, string number, string type)
 		{
-			track.Name = name;
-			track.Comment = cmt;
-			track.Description = desc;
-			track.SourceOfData = src;
-			track.TrackNumber = ParseNumber(number);
+			GpxTranslation.FillTrack(track, name, cmt, desc, src, number);
 			track.TrackTypeString = type;
 			if (links != null)
 			{
 				foreach (linkType link in links)
 				{
-					track.Links.Add(new Link { Href = link.href, Text = link.text, Type = link.type });
+					track.Links.Add(ToLink(link));
 				}
 			}
 		}
@@ -196,7 +148,7 @@ namespace Valtenor.GpsLibrary.Gpx
 				Symbol = wpt.sym,
 				PointType = wpt.type,
 				FixType = wpt.fixSpecified ? GpxFixTypes.ToText(wpt.fix) : null,
-				NumberOfSatellites = ParseNumber(wpt.sat),
+				NumberOfSatellites = GpxTranslation.ParseNumber(wpt.sat),
 				HorizontalDilutionOfPrecision = wpt.hdopSpecified ? wpt.hdop : (decimal?)null,
 				VerticalDilutionOfPrecision = wpt.vdopSpecified ? wpt.vdop : (decimal?)null,
 				PositionDilutionOfPrecision = wpt.pdopSpecified ? wpt.pdop : (decimal?)null,
@@ -207,7 +159,7 @@ namespace Valtenor.GpsLibrary.Gpx
 			// ITrackPoint keeps a single link: the first one.
 			if (wpt.link != null && wpt.link.Length > 0)
 			{
-				point.Link = new Link { Href = wpt.link[0].href, Text = wpt.link[0].text, Type = wpt.link[0].type };
+				point.Link = ToLink(wpt.link[0]);
 			}
 
 			return point;
@@ -225,7 +177,7 @@ namespace Valtenor.GpsLibrary.Gpx
 				src = point.SourceOfData,
 				sym = point.Symbol,
 				type = point.PointType,
-				sat = ToNumber(point.NumberOfSatellites),
+				sat = GpxTranslation.ToNumber(point.NumberOfSatellites),
 				dgpsid = point.DgpsId,
 			};
 
@@ -263,7 +215,7 @@ namespace Valtenor.GpsLibrary.Gpx
 
 			if (point.Link != null)
 			{
-				wpt.link = new[] { new linkType { href = point.Link.Href, text = point.Link.Text, type = point.Link.Type } };
+				wpt.link = new[] { ToLinkType(point.Link) };
 			}
 
 			return wpt;
@@ -279,21 +231,20 @@ namespace Valtenor.GpsLibrary.Gpx
 			var result = new linkType[links.Count];
 			for (int i = 0; i < links.Count; i++)
 			{
-				result[i] = new linkType { href = links[i].Href, text = links[i].Text, type = links[i].Type };
+				result[i] = ToLinkType(links[i]);
 			}
 
 			return result;
 		}
 
-		private static int? ParseNumber(string text)
+		private static Link ToLink(linkType link)
 		{
-			int value;
-			return int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : (int?)null;
+			return new Link { Href = link.href, Text = link.text, Type = link.type };
 		}
 
-		private static string ToNumber(int? value)
+		private static linkType ToLinkType(Link link)
 		{
-			return value.HasValue ? value.Value.ToString(CultureInfo.InvariantCulture) : null;
+			return new linkType { href = link.Href, text = link.Text, type = link.Type };
 		}
 	}
 }

@@ -5,8 +5,6 @@ using System.IO;
 using System.IO.Compression;
 using log4net;
 using ProtoBuf;
-using Valtenor.Common.FileSystem;
-using Valtenor.Common.Tasks;
 using Valtenor.Geometry;
 
 namespace Valtenor.OsmLibrary.Pbf
@@ -16,7 +14,7 @@ namespace Valtenor.OsmLibrary.Pbf
     /// first blob is an "OSMHeader", the others are "OSMData" primitive blocks, raw or
     /// zlib-compressed.
     /// </summary>
-    public class FasterOsmPbfReader : IOsmReader
+    public class FasterOsmPbfReader : OsmReaderBase
     {
         private static readonly ILog log = LogManager.GetLogger(typeof(FasterOsmPbfReader));
 
@@ -33,119 +31,41 @@ namespace Valtenor.OsmLibrary.Pbf
         /// </summary>
         private static readonly string[] supportedFeatures = new[] { "OsmSchema-V0.6", "DenseNodes", "HistoricalInformation" };
 
-        private OsmReaderSettings settings = new OsmReaderSettings();
-        private ITaskExecutionContext taskExecutionContext;
-        private bool disposed;
-
         /// <summary>
-        /// Gets or sets the reader settings.
+        /// Initializes a new instance of the <see cref="FasterOsmPbfReader"/> class with default settings.
         /// </summary>
-        public OsmReaderSettings Settings
+        public FasterOsmPbfReader()
+            : base("PBF")
         {
-            get { return this.settings; }
-            set { this.settings = value; }
         }
 
         /// <inheritdoc />
-        public ITaskExecutionContext TaskExecutionContext
+        protected override void ReadIntoSession(Stream stream, IOsmDataBulkInsertSession session, OsmReaderSettings readerSettings)
         {
-            get { return this.taskExecutionContext; }
-            set { this.taskExecutionContext = value; }
-        }
-
-        /// <inheritdoc />
-        public void Read(string osmFileName, IFileSystem fileSystem, IOsmDataStorage osmDataStorage)
-        {
-            if (log.IsInfoEnabled)
+            BlockHeader blockHeader;
+            while ((blockHeader = ReadBlockHeader(stream)) != null)
             {
-                log.InfoFormat("Reading OSM PBF file '{0}'", osmFileName);
-            }
+                this.CheckAbortAndReportProgress(stream, true);
 
-            using (Stream stream = fileSystem.OpenFileToRead(osmFileName))
-            {
-                this.Read(stream, osmDataStorage);
-            }
-        }
-
-        /// <inheritdoc />
-        public void Read(Stream stream, IOsmDataStorage osmDataStorage)
-        {
-            if (stream == null)
-            {
-                throw new ArgumentNullException("stream");
-            }
-
-            if (osmDataStorage == null)
-            {
-                throw new ArgumentNullException("osmDataStorage");
-            }
-
-            OsmReaderSettings readerSettings = this.settings ?? new OsmReaderSettings();
-            IOsmDataBulkInsertSession session = osmDataStorage.StartBulkInsertSession(false);
-            try
-            {
-                BlockHeader blockHeader;
-                while ((blockHeader = ReadBlockHeader(stream)) != null)
+                Blob blob = ReadBlob(stream, blockHeader);
+                byte[] blobData = UnpackBlob(blob);
+                switch (blockHeader.Type)
                 {
-                    if (this.taskExecutionContext != null)
-                    {
-                        if (this.taskExecutionContext.ShouldAbort)
+                    case "OSMHeader":
+                        ProcessHeaderBlock(Deserialize<HeaderBlock>(blobData), session);
+                        break;
+                    case "OSMData":
+                        ProcessPrimitiveBlock(Deserialize<PrimitiveBlock>(blobData), session, readerSettings);
+                        break;
+                    default:
+                        // unknown blob types are skipped, as the format asks
+                        if (log.IsDebugEnabled)
                         {
-                            throw new TaskAbortedException();
+                            log.DebugFormat("Skipping blob of type '{0}'", blockHeader.Type);
                         }
 
-                        if (stream.CanSeek && stream.Length > 0)
-                        {
-                            this.taskExecutionContext.ReportProgress((int)(stream.Position * 100 / stream.Length));
-                        }
-                    }
-
-                    Blob blob = ReadBlob(stream, blockHeader);
-                    byte[] blobData = UnpackBlob(blob);
-                    switch (blockHeader.Type)
-                    {
-                        case "OSMHeader":
-                            ProcessHeaderBlock(Deserialize<HeaderBlock>(blobData), session);
-                            break;
-                        case "OSMData":
-                            ProcessPrimitiveBlock(Deserialize<PrimitiveBlock>(blobData), session, readerSettings);
-                            break;
-                        default:
-                            // unknown blob types are skipped, as the format asks
-                            if (log.IsDebugEnabled)
-                            {
-                                log.DebugFormat("Skipping blob of type '{0}'", blockHeader.Type);
-                            }
-
-                            break;
-                    }
+                        break;
                 }
-            }
-            finally
-            {
-                session.Dispose();
-                osmDataStorage.EndBulkInsertSession();
-            }
-        }
-
-        /// <summary>
-        /// Disposes the reader.
-        /// </summary>
-        public void Dispose()
-        {
-            this.Dispose(true);
-            GC.SuppressFinalize(this);
-        }
-
-        /// <summary>
-        /// Marks the reader as disposed; it holds no resources between reads.
-        /// </summary>
-        /// <param name="disposing">True if releasing managed resources.</param>
-        protected virtual void Dispose(bool disposing)
-        {
-            if (!this.disposed)
-            {
-                this.disposed = true;
             }
         }
 

@@ -1,70 +1,20 @@
 namespace Valtenor.OsmLibrary.Specifications
 {
-    using System;
     using System.Collections.Generic;
-    using System.Linq;
-    using Valtenor.Common.Parsing;
 
     /// <summary>
     /// Satisfied when all of the conditions are ("a AND b"). Evaluation stops at the first condition that
     /// decides the result.
     /// </summary>
-    public class AndCondition : ISpatialCondition
+    public class AndCondition : JoinedConditions
     {
-        private readonly List<ISpatialCondition> conditions;
-
         /// <summary>
         /// Initializes a new instance of the <see cref="AndCondition"/> class.
         /// </summary>
         /// <param name="conditions">The conditions, at least one.</param>
         public AndCondition(IEnumerable<ISpatialCondition> conditions)
+            : base(conditions, false, "AND")
         {
-            if (conditions == null)
-            {
-                throw new ArgumentNullException("conditions");
-            }
-
-            this.conditions = new List<ISpatialCondition>(conditions);
-            if (this.conditions.Count == 0)
-            {
-                throw new ArgumentException("At least one condition is needed.", "conditions");
-            }
-        }
-
-        /// <summary>
-        /// Gets the conditions.
-        /// </summary>
-        public IList<ISpatialCondition> Conditions
-        {
-            get { return this.conditions; }
-        }
-
-        /// <inheritdoc />
-        public bool IsMatch(ITaggedObject obj, ISpatialConditionEvaluationContext context)
-        {
-            foreach (ISpatialCondition condition in this.conditions)
-            {
-                if (condition.IsMatch(obj, context) == false)
-                {
-                    return false;
-                }
-            }
-
-            return !false;
-        }
-
-        /// <inheritdoc />
-        public void Validate(ISpatialConditionEvaluationContext context, IList<ParsingError> errors)
-        {
-            foreach (ISpatialCondition condition in this.conditions)
-            {
-                condition.Validate(context, errors);
-            }
-        }
-
-        public override string ToString()
-        {
-            return string.Join(" AND ", this.conditions.Select(c => "(" + c + ")"));
         }
     }
 }

@@ -2,8 +2,8 @@ namespace Valtenor.OsmLibrary.Specifications
 {
     using System;
     using System.Globalization;
-    using System.Text;
     using System.Text.RegularExpressions;
+    using Valtenor.Common;
 
     /// <summary>
     /// Comparison rules shared by the tag and function conditions: text equality with the '*' and
@@ -27,25 +27,7 @@ namespace Valtenor.OsmLibrary.Specifications
                 return string.Equals(text, pattern, StringComparison.Ordinal);
             }
 
-            StringBuilder regex = new StringBuilder("^");
-            foreach (char c in pattern)
-            {
-                if (c == '*')
-                {
-                    regex.Append(".*");
-                }
-                else if (c == '?')
-                {
-                    regex.Append('.');
-                }
-                else
-                {
-                    regex.Append(Regex.Escape(c.ToString()));
-                }
-            }
-
-            regex.Append('$');
-            return Regex.IsMatch(text, regex.ToString(), RegexOptions.Singleline | RegexOptions.CultureInvariant);
+            return Regex.IsMatch(text, StringEx.WildcardToRegex(pattern), RegexOptions.Singleline | RegexOptions.CultureInvariant);
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Text;
 using System.Xml;
 using Valtenor.Common.FileSystem;
@@ -98,9 +99,9 @@ namespace Karta.Painting.Svg.SvgXml
             } else if (element is ISvgEllipseElement) {
                 WriteEllipseElement((ISvgEllipseElement) element);
             } else if (element is ISvgImageElement) {
-                WriteImageElement((ISvgImageElement) element);
+                WriteReferenceElement("image", element, ((ISvgImageElement) element).Href);
             } else if (element is ISvgUseElement) {
-                WriteUseElement((ISvgUseElement) element);
+                WriteReferenceElement("use", element, ((ISvgUseElement) element).Href);
             } else if (element is ISvgTextElement) {
                 WriteTextElement((ISvgTextElement) element);
             } else {
@@ -192,10 +193,7 @@ namespace Karta.Painting.Svg.SvgXml
         {
             writer.WriteStartElement("rect", SvgNamespace);
             WriteCommonAttributes(element);
-            WriteLengthAttribute("x", element.X);
-            WriteLengthAttribute("y", element.Y);
-            WriteLengthAttribute("width", element.Width);
-            WriteLengthAttribute("height", element.Height);
+            WriteViewportAttributes(element);
             WriteDescriptions(element);
             writer.WriteEndElement();
         }
@@ -223,22 +221,15 @@ namespace Karta.Painting.Svg.SvgXml
             writer.WriteEndElement();
         }
 
-        private void WriteImageElement(ISvgImageElement element)
+        /// <summary>
+        /// An image or use element: its viewport and the xlink:href of what it shows.
+        /// </summary>
+        private void WriteReferenceElement(string elementName, ISvgElement element, string href)
         {
-            writer.WriteStartElement("image", SvgNamespace);
+            writer.WriteStartElement(elementName, SvgNamespace);
             WriteCommonAttributes(element);
             WriteViewportAttributes(element.Viewport);
-            WriteStringAttribute("href", XLinkNamespace, element.Href);
-            WriteDescriptions(element);
-            writer.WriteEndElement();
-        }
-
-        private void WriteUseElement(ISvgUseElement element)
-        {
-            writer.WriteStartElement("use", SvgNamespace);
-            WriteCommonAttributes(element);
-            WriteViewportAttributes(element.Viewport);
-            WriteStringAttribute("href", XLinkNamespace, element.Href);
+            WriteStringAttribute("href", XLinkNamespace, href);
             WriteDescriptions(element);
             writer.WriteEndElement();
         }
@@ -256,16 +247,7 @@ namespace Karta.Painting.Svg.SvgXml
             WriteLengthListAttribute("y", element.Y);
             WriteLengthListAttribute("dx", element.DX);
             WriteLengthListAttribute("dy", element.DY);
-            if (element.Rotate.Count > 0) {
-                StringBuilder rotate = new StringBuilder();
-                foreach (float angle in element.Rotate) {
-                    if (rotate.Length > 0) {
-                        rotate.Append(' ');
-                    }
-                    rotate.Append(angle.ToString(valueFormat, CultureInfo.InvariantCulture));
-                }
-                writer.WriteAttributeString("rotate", rotate.ToString());
-            }
+            WriteListAttribute("rotate", element.Rotate.Select(angle => angle.ToString(valueFormat, CultureInfo.InvariantCulture)));
             WriteDescriptions(element);
             writer.WriteString(element.Text);
             writer.WriteEndElement();
@@ -297,15 +279,8 @@ namespace Karta.Painting.Svg.SvgXml
             WriteStringAttribute("clip-path", element.ClipPath);
 
             ISvgTransformable transformable = element as ISvgTransformable;
-            if (transformable != null && transformable.Transformations.Count > 0) {
-                StringBuilder transform = new StringBuilder();
-                foreach (ISvgTransformation transformation in transformable.Transformations) {
-                    if (transform.Length > 0) {
-                        transform.Append(' ');
-                    }
-                    transform.Append(transformation.ToString(valueFormat));
-                }
-                writer.WriteAttributeString("transform", transform.ToString());
+            if (transformable != null) {
+                WriteListAttribute("transform", transformable.Transformations.Select(transformation => transformation.ToString(valueFormat)));
             }
         }
 
@@ -354,17 +329,18 @@ namespace Karta.Painting.Svg.SvgXml
 
         private void WriteLengthListAttribute(string attributeName, IList<SvgLength> lengths)
         {
-            if (lengths.Count == 0) {
-                return;
+            WriteListAttribute(attributeName, lengths.Select(length => length.ToString(valueFormat)));
+        }
+
+        /// <summary>
+        /// The values separated by spaces; left out when there are none.
+        /// </summary>
+        private void WriteListAttribute(string attributeName, IEnumerable<string> values)
+        {
+            List<string> list = values.ToList();
+            if (list.Count > 0) {
+                writer.WriteAttributeString(attributeName, string.Join(" ", list));
             }
-            StringBuilder value = new StringBuilder();
-            foreach (SvgLength length in lengths) {
-                if (value.Length > 0) {
-                    value.Append(' ');
-                }
-                value.Append(length.ToString(valueFormat));
-            }
-            writer.WriteAttributeString(attributeName, value.ToString());
         }
 
         private void WriteStringAttribute(string attributeName, string value)
