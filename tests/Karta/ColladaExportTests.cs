@@ -20,6 +20,35 @@ namespace Tests.Karta
         private static readonly XNamespace Dae = "http://www.collada.org/2005/11/COLLADASchema";
 
         [Fact]
+        public void DemMeshIsCentredOnTheDemAndFacesUp()
+        {
+            // 25 x 25 one-arc-second DEM at 13.5E 46.5N, flat at 100 m.
+            double cell = 1 / 3600.0;
+            var dem = new GenericDoubleRaster(25, 25, new PointD2(13.5, 46.5), cell, -cell, -9999) { Srid = 4326 };
+            dem.Initialize();
+            for (int y = 0; y < 25; y++)
+                for (int x = 0; x < 25; x++)
+                    dem.SetCellValue(x, y, (double?)100);
+            var texture = new BitmapRaster(new GdiBitmap(new Bitmap(25, 25)), 4326, new PointD2(13.5, 46.5), cell, -cell);
+            var world = new World("Hills", dem, texture);
+            new DemGeometryGenerator(new SrsRegistry(null)).Generate(new TaskExecutionContext(TaskReportVerbosityLevel.Normal), world);
+
+            Vertex3Array positions = world.TerrainGeometry.Positions;
+            // The centre lies between cells 12 and 13, half a cell east and south of vertex 12,12.
+            double stepX = 111194.92664455873 * cell * System.Math.Cos(dem.GetCellCoordinates(12.5, 12.5).Y * System.Math.PI / 180);
+            Assert.Equal(-stepX / 2, positions[12 * 25 + 12].X, 2);
+            Assert.Equal(stepX, positions[1].X - positions[0].X, 2);
+
+            int[] indices = world.TerrainGeometry.Triangles.IndexArray;
+            Assert.Equal(1152, world.TerrainGeometry.Triangles.TrianglesCount);
+            for (int t = 0; t < indices.Length; t += 3)
+            {
+                Vertex3 a = positions[indices[t]], b = positions[indices[t + 1]], c = positions[indices[t + 2]];
+                Assert.True((b.X - a.X) * (c.Y - a.Y) - (b.Y - a.Y) * (c.X - a.X) > 0);
+            }
+        }
+
+        [Fact]
         public void ExportsDemMeshWithTextureMovedNextToModel()
         {
             string dir = Path.Combine(Path.GetTempPath(), "k3-collada-" + Path.GetRandomFileName());

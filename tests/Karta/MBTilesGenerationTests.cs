@@ -45,6 +45,7 @@ namespace Tests.Karta
 
                     byte[] tileData = file.GetTileRawData(5, 17, 20);
                     Assert.NotNull(tileData);
+                    Assert.Null(file.GetTileRawData(5, 0, 0));
                     using (var tile = new Bitmap(new MemoryStream(tileData)))
                     {
                         Assert.Equal(new Size(256, 256), tile.Size);

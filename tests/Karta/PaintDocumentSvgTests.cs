@@ -107,6 +107,7 @@ namespace Tests.Karta
                 style.Set("text-outline-color", 0xFFFFFF);
                 painter.BeginGroup("label", style);
                 painter.DrawText("Bled", 100, 50, int.MaxValue, Alignment.Center, Alignment.Center);
+                painter.DrawText("Cesta", new PointF2Array(10, 80, 190, 80), 0.5f, true, 1f, 0f, Alignment.Center, null);
                 painter.EndPainting();
                 document = painter.Document;
             }
@@ -119,10 +120,12 @@ namespace Tests.Karta
                 new SvgWriter(fileSystem).Write(svgDocument, svgFile, false);
                 XElement root = XDocument.Load(svgFile).Root;
 
-                // The outline and the fill both use one symbol, which holds the text once.
-                XElement symbol = root.Element(Svg + "defs").Elements(Svg + "symbol").Single(s => s.Element(Svg + "text") != null);
-                Assert.Equal("Bled", symbol.Elements(Svg + "text").Single().Value);
-                Assert.Equal(2, root.Descendants(Svg + "use").Count(u => (string)u.Attribute(XLink + "href") == "#" + (string)symbol.Attribute("id")));
+                // The outline and the fill of each label use one symbol, which holds the text once,
+                // for text at a point and along a line alike.
+                var symbols = root.Element(Svg + "defs").Elements(Svg + "symbol").Where(s => s.Element(Svg + "text") != null).ToList();
+                Assert.Equal(new[] { "Bled", "Cesta" }, symbols.Select(s => s.Elements(Svg + "text").Single().Value));
+                foreach (XElement symbol in symbols)
+                    Assert.Equal(2, root.Descendants(Svg + "use").Count(u => (string)u.Attribute(XLink + "href") == "#" + (string)symbol.Attribute("id")));
             }
             finally
             {

@@ -43,14 +43,16 @@ namespace Tests.Karta
             Assert.Equal("line", Assert.IsType<DrawSymbolCommand>(define.NextCommand).SymbolName);
         }
 
-        [Fact]
-        public void UnknownRuleStepIsReportedAtItsLine()
+        [Theory]
+        [InlineData("rules\n\ttarget: road\n\t\tdraw: line\n\t\tpaint: line\n", "paint")]
+        [InlineData("rules\n\ttarget: road\n\t\tdefine\n\t\t\tline-width: -3\n\t\tdraw: line\n", "non-negative")]
+        public void RuleErrorIsReportedOnceAtItsLine(string rulesText, string expectedMessagePart)
         {
-            var result = Parse("rules\n\ttarget: road\n\t\tdraw: line\n\t\tpaint: line\n");
+            var result = Parse(rulesText);
 
             ParsingError error = Assert.Single(result.Events);
             Assert.Equal(ParsingEventSeverity.Error, error.Severity);
-            Assert.Contains("paint", error.ErrorMessage);
+            Assert.Contains(expectedMessagePart, error.ErrorMessage);
             Assert.Equal(3, error.Line); // lines count from 0
         }
     }

@@ -87,6 +87,21 @@ namespace Tests.Karta
         }
 
         [Fact]
+        public void MapBoundsFromUrlAreTheWindowCentredOnThePosition()
+        {
+            using (var chest = DataServicesChest.Create())
+            {
+                IWebMapProvider provider = chest.Fetch<IWebMapProviderFactory>().Instance.CreateMapnikWebMapProvider();
+                Bounds2 bounds = provider.GetMapBoundsFromUrl(new Uri("http://www.openstreetmap.org/?lat=46.005&lon=15.01&zoom=14&layers=B000FTF"));
+
+                Assert.Equal(14.96708, bounds.MinX, 5);
+                Assert.Equal(45.98413, bounds.MinY, 5);
+                Assert.Equal(15.05292, bounds.MaxX, 5);
+                Assert.Equal(46.02586, bounds.MaxY, 5);
+            }
+        }
+
+        [Fact]
         public void WebMapLayerFetchesTilesAndCachesThemOnDisk()
         {
             string dir = DataServicesChest.CreateTempDirectory();

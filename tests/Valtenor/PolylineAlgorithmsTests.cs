@@ -58,7 +58,9 @@ namespace Tests.Valtenor
             var segments = new List<ILineF2>
             {
                 new LineF2(0, 0, 10, 10),
-                new LineF2(10, 0, 0, 10),
+                new LineF2(0, 10, 10, 0),
+                // Crosses both diagonals; its start and end lie at the same y.
+                new LineF2(0, 2, 10, 2),
                 // Ends (y = 1) before the horizontal segment starts (y = 5), although their lines cross.
                 new LineF2(30, 0, 30, 1),
                 new LineF2(29, 5, 31, 5),
@@ -67,9 +69,10 @@ namespace Tests.Valtenor
 
             sweep.Run(segments);
 
-            IPointF2 crossing = Assert.Single(sweep.Intersections);
-            Assert.Equal(5f, crossing.X, 3);
-            Assert.Equal(5f, crossing.Y, 3);
+            // The second diagonal runs from top to bottom, so it is active from y = 0 to y = 10.
+            Assert.Equal(new[] { "2,2", "5,5", "8,2" }, sweep.Intersections
+                .Select(p => string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:0.###},{1:0.###}", p.X, p.Y))
+                .OrderBy(p => p));
             Assert.Empty(sweep.CurrentLines);
         }
 

@@ -1,15 +1,48 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Linq;
+using Tests.Karta;
 using Valtenor.Common.FileSystem;
+using Valtenor.Common.Props;
 using Valtenor.Geometry;
 using Valtenor.Geometry.Rasters;
+using Valtenor.Imaging;
+using Valtenor.Rasters;
+using Valtenor.SpatialReferencing;
 using Xunit;
 
 namespace Tests.Valtenor
 {
+    [Collection(DataServicesChest.CollectionName)]
     public class WorldFileTests
     {
+        [Fact]
+        public void OziExplorerMapFileGivesTheGroundResolutionOfTheBitmapWidth()
+        {
+            string dir = DataServicesChest.CreateTempDirectory();
+            try
+            {
+                using (var chest = DataServicesChest.Create())
+                {
+                    // 1000 x 400 pixels over lon 15.00-15.03, lat 46.00-46.02.
+                    var raster = new BitmapRaster(new GdiBitmap(new System.Drawing.Bitmap(1000, 400)), 4326,
+                        new PointD2(15.000015, 46.000025), 0.00003, 0.00005) { FileName = Path.Combine(dir, "map.png") };
+                    new OziExplorerMapFileType(chest.Fetch<IUserSettings>().Instance, chest.Fetch<ISrsTransformationService>().Instance)
+                        .CreateSidecarFile(raster).Save(new DefaultFileSystem(), null);
+
+                    string line = File.ReadAllLines(Path.Combine(dir, "map.map")).Single(l => l.StartsWith("MM1B,", StringComparison.Ordinal));
+                    double expected = 40030173.59 * Math.Cos(46.01 * Math.PI / 180) * 0.03 / 360 / 1000;
+                    Assert.Equal(expected, double.Parse(line.Substring(5), CultureInfo.InvariantCulture), 3);
+                }
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
         [Fact]
         public void WorldFileIsSavedBesideTheBitmapFoundAndReadBack()
         {

@@ -88,10 +88,10 @@ namespace Karta.D3
                 for (int x = 0; x < dem.RasterWidth - 1; x++)
                 {
                     int p0 = y * dem.RasterWidth + x;
-                    // The first triangle is (x,y), (x+1,y), (x,y+1); the second is (x,y+1),
-                    // (x+1,y), (x+1,y+1).
-                    tris.AddTriangle(triIndex++, p0, p0 + 1, p0 + dem.RasterWidth);
-                    tris.AddTriangle(triIndex++, p0 + dem.RasterWidth, p0 + 1, p0 + dem.RasterWidth + 1);
+                    // The first triangle is (x,y), (x,y+1), (x+1,y); the second is (x,y+1),
+                    // (x+1,y+1), (x+1,y): counter-clockwise seen from above, as rows run south.
+                    tris.AddTriangle(triIndex++, p0, p0 + dem.RasterWidth, p0 + 1);
+                    tris.AddTriangle(triIndex++, p0 + dem.RasterWidth, p0 + dem.RasterWidth + 1, p0 + 1);
                 }
             }
             geo.Triangles = tris;
@@ -99,7 +99,7 @@ namespace Karta.D3
         
         private Vertex3 FromPlanarToCartesian(ISpatialReferenceSystem srs, IPointD2 planarPoint, double elevation)
         {
-            var p = srs.ConvertToMeters(centerSurfaceLoc, planarPoint);
+            var p = srs.ConvertToMeters(centerSurfaceLoc, new PointD2(planarPoint.X - centerSurfaceLoc.X, planarPoint.Y - centerSurfaceLoc.Y));
             return new Vertex3((float)p.X, (float)p.Y, (float)elevation);
         }
     }

@@ -44,10 +44,10 @@ namespace Valtenor.Geometry.Rasters
 			new Angular(boundsInWgs84.MaxY).GetDm(out maxLatitudeDegrees, out maxLatitudeMinutes);
 
 			// Metres per pixel: 40030173.59 is the Earth circumference in metres used here, scaled
-			// by the cosine of the centre latitude and by the latitude span as a fraction of 360
+			// by the cosine of the centre latitude and by the longitude span as a fraction of 360
 			// degrees, then divided by the pixel width. For example, a 1 degree span at the
 			// equator over 1000 pixels gives about 111 m per pixel.
-			double groundResolution = 40030173.59204114d * Math.Cos(GeometryUtils.Deg2Rad(boundsInWgs84.Center.Y)) * boundsInWgs84.DeltaY / 360.0 / bitmap.RasterWidth;
+			double groundResolution = 40030173.59204114d * Math.Cos(GeometryUtils.Deg2Rad(boundsInWgs84.Center.Y)) * boundsInWgs84.DeltaX / 360.0 / bitmap.RasterWidth;
 
 			// Point01 ties pixel (0,0) to the north-west corner (max latitude, min longitude) and
 			// Point02 ties pixel (width,height) to the south-east corner; the MMPXY and MMPLL

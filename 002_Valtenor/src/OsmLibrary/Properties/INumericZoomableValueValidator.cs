@@ -3,7 +3,8 @@ namespace Valtenor.OsmLibrary.Properties
     using Valtenor.Common.Parsing;
 
     /// <summary>
-    /// Checks a parsed <see cref="NumericZoomableValue"/>; problems are reported to the parsing context.
+    /// Checks a parsed <see cref="NumericZoomableValue"/>; problems are reported to the parsing context
+    /// or thrown as a <see cref="System.FormatException"/> with their message.
     /// </summary>
     public interface INumericZoomableValueValidator
     {

@@ -27,17 +27,20 @@ namespace Valtenor.OsmLibrary.Properties
             this.requirement = requirement;
         }
 
-        /// <inheritdoc />
+        /// <summary>
+        /// Validates the value.
+        /// </summary>
+        /// <returns><c>true</c> if every checked step is valid.</returns>
+        /// <exception cref="FormatException">A checked step is not valid.</exception>
         public bool Validate(NumericZoomableValue value, ParsingContext parsingContext)
         {
             foreach (NumericZoomableValueStep step in value.Steps)
             {
                 if (step.IsPercentage == this.checksPercentages && !this.isValid(step.Value))
                 {
-                    parsingContext.AddError(
-                        new ParsingError(string.Format(CultureInfo.InvariantCulture, "The value '{0}' should be {1}.", step, this.requirement)),
-                        false);
-                    return false;
+                    // Thrown like the other type handlers' format errors, so the rules parser
+                    // reports this one error at the property's value.
+                    throw new FormatException(string.Format(CultureInfo.InvariantCulture, "The value '{0}' should be {1}.", step, this.requirement));
                 }
             }
 

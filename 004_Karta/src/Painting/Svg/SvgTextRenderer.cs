@@ -409,7 +409,11 @@ namespace Karta.Painting.Svg
                                                Math.Pow(actualY - previousStartingPointY, 2)))/actualFontStretch;
             } else {
                 textEl = new SvgTextElement();
-                currentTextContainer.AddChildElement(textEl);
+                // The fill pass reuses the outline pass's symbol, which already holds the glyphs,
+                // so its text element is only measured.
+                if (currentTextPaintingMode != TextPaintingMode.PaintInner || !currentStyle.IsTextOutlined() || textSymbolsNotSupported) {
+                    currentTextContainer.AddChildElement(textEl);
+                }
                 previousTextElement = textEl;
                 textEl.AddTranslate(actualX * svgGeneratorSettings.RenderingScale,
                                     actualY * svgGeneratorSettings.RenderingScale);

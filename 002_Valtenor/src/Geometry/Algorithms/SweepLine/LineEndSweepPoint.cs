@@ -13,9 +13,9 @@ namespace Valtenor.Geometry.Algorithms.SweepLine
 		{
 			get
 			{
-				// End events are keyed on P2.Y, so the line is removed when the sweep reaches its
-				// second point.
-				return this.line.P2.Y;
+				// End events are keyed on the larger Y, so the line is removed when the sweep
+				// reaches its last point.
+				return System.Math.Max(this.line.P1.Y, this.line.P2.Y);
 			}
 		}
 

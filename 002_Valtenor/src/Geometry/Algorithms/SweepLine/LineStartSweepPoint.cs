@@ -1,6 +1,6 @@
 namespace Valtenor.Geometry.Algorithms.SweepLine {
 	/// <summary>
-	/// Start event of a segment; its sweep position is the Y of P1 and its class value is zero.
+	/// Start event of a segment; its sweep position is the smaller Y of its points and its class value is zero.
 	/// </summary>
 	public class LineStartSweepPoint : ISweepLineEventPoint<LineSegmentsIntersectionSweepAlgorithm> {
 		private readonly ILineF2 line;
@@ -10,7 +10,7 @@ namespace Valtenor.Geometry.Algorithms.SweepLine {
 		}
 
 		public float SweepLineValue {
-			get { return line.P1.Y; }
+			get { return System.Math.Min(line.P1.Y, line.P2.Y); }
 		}
 
 		public float ClassValue {

@@ -117,9 +117,10 @@ namespace Karta.DataSources.WebMaps.Providers {
 		[SuppressMessage("Microsoft.Performance", "CA1822:MarkMembersAsStatic")]
 		protected Bounds2 GetMapBounds(IMapObserver observer) {
             WebMercatorProjection mapProjection = new WebMercatorProjection(userSettings, null);
+            mapProjection.AssignToViewport(new Valtenor.Cartography.VirtualMapViewport(1000, 700));
             mapProjection.SetProjectionParameters(observer);
-			PointD2 topLeft=mapProjection.Unproject(new Point2<int>(-500, -350));
-			PointD2 bottomRight=mapProjection.Unproject(new Point2<int>(500, 350));
+			PointD2 topLeft=mapProjection.Unproject(new Point2<int>(0, 0));
+			PointD2 bottomRight=mapProjection.Unproject(new Point2<int>(1000, 700));
 			var result=new Bounds2(topLeft.X, topLeft.Y, bottomRight.X, bottomRight.Y);
 			// Normalize reorders the corners, since screen y runs downward and the top-left point
 			// therefore holds the larger latitude.

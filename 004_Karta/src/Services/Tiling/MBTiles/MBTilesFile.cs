@@ -90,8 +90,8 @@ namespace Karta.Services.Tiling.MBTiles
 		}
 
 		/// <summary>
-		/// Returns the first tile row in the table whatever the zoom and coordinates asked for, or
-		/// null when the table is empty.
+		/// Returns the data of the tile at the zoom, column and row (a TMS row, as the tiles are
+		/// stored), or null when the table has no such tile.
 		/// </summary>
 		public byte[] GetTileRawData(int zoom, int x, int y)
 		{
@@ -99,7 +99,13 @@ namespace Karta.Services.Tiling.MBTiles
 				connection.ConnectionString = SqliteHelper.ConstructConnectionString(fileName, true);
 				connection.Open();
 				using (var command = connection.CreateCommand()) {
-					command.CommandText = "SELECT tile_data FROM tiles";
+					command.CommandText = "SELECT tile_data FROM tiles WHERE zoom_level = @zoom AND tile_column = @x AND tile_row = @y";
+					foreach (var value in new[] { new { Name = "@zoom", Value = zoom }, new { Name = "@x", Value = x }, new { Name = "@y", Value = y } }) {
+						var parameter = command.CreateParameter();
+						parameter.ParameterName = value.Name;
+						parameter.Value = value.Value;
+						command.Parameters.Add(parameter);
+					}
 					using (var reader = command.ExecuteReader()) {
 						while (reader.Read()) {
 							return SqliteHelper.GetBlob(reader, 0);
