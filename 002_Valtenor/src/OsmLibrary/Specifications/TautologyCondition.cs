@@ -1,27 +1,27 @@
+using System.Collections.Generic;
+using Valtenor.Common.Parsing;
+
 namespace Valtenor.OsmLibrary.Specifications
 {
-    using System.Collections.Generic;
-    using Valtenor.Common.Parsing;
+	/// <summary>
+	/// A condition every object satisfies (an empty condition text).
+	/// </summary>
+	public class TautologyCondition : ISpatialCondition
+	{
+		/// <inheritdoc />
+		public bool IsMatch(ITaggedObject obj, ISpatialConditionEvaluationContext context)
+		{
+			return true;
+		}
 
-    /// <summary>
-    /// A condition every object satisfies (an empty condition text).
-    /// </summary>
-    public class TautologyCondition : ISpatialCondition
-    {
-        /// <inheritdoc />
-        public bool IsMatch(ITaggedObject obj, ISpatialConditionEvaluationContext context)
-        {
-            return true;
-        }
+		/// <inheritdoc />
+		public void Validate(ISpatialConditionEvaluationContext context, IList<ParsingError> errors)
+		{
+		}
 
-        /// <inheritdoc />
-        public void Validate(ISpatialConditionEvaluationContext context, IList<ParsingError> errors)
-        {
-        }
-
-        public override string ToString()
-        {
-            return "TautologyCondition";
-        }
-    }
+		public override string ToString()
+		{
+			return "TautologyCondition";
+		}
+	}
 }
