@@ -13,6 +13,8 @@ namespace Tests.ValtenorCommon {
             IFileSystem fileSystem = new DefaultFileSystem();
             try {
                 fileSystem.EnsureDirectoryExists(dir);
+                // The folder of a bare file name is the current folder.
+                fileSystem.EnsureDirectoryExists(Path.GetDirectoryName("map.png"));
                 string file = Path.Combine(dir, "script.txt");
 
                 fileSystem.WriteFile(file, "first line\r\nsecond line\nthird", Encoding.UTF8);

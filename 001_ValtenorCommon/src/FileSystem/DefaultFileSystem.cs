@@ -27,9 +27,10 @@ namespace Valtenor.Common.FileSystem
         }
 
         /// <inheritdoc/>
+        /// <remarks>An empty path, the folder of a bare file name, is the current folder.</remarks>
         public void EnsureDirectoryExists(string directoryPath)
         {
-            if (!Directory.Exists(directoryPath))
+            if (directoryPath.Length > 0 && !Directory.Exists(directoryPath))
             {
                 log.DebugFormat(CultureInfo.InvariantCulture, "Creating directory '{0}'.", directoryPath);
                 Directory.CreateDirectory(directoryPath);
