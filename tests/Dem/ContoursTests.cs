@@ -1,4 +1,11 @@
+using System;
+using System.IO;
 using System.Linq;
+using Karta.DataSources.Contours;
+using Karta.Host;
+using Tests.Karta;
+using TreasureChest;
+using Valtenor.Common.FileSystem;
 using Valtenor.Common.Tasks;
 using Valtenor.DemLibrary.Isopleting;
 using Valtenor.Geometry;
@@ -10,10 +17,11 @@ namespace Tests.Dem
 {
     public class ContoursTests
     {
-        [Fact]
-        public void IsopletingAHillGivesOneClosedRingPerLevel()
+        /// <summary>
+        /// Contours every 20 m of a 7 x 7 hill: 110 in the middle, then rings of 90, 70 and 50.
+        /// </summary>
+        private static IContoursSet IsopleteHill()
         {
-            // A 7 x 7 hill: 110 in the middle, then rings of 90, 70 and 50.
             var dem = new GenericInt16Raster(7, 7, new PointD2(0, 0), 1, 1, short.MinValue) { Srid = 4326 };
             dem.Initialize();
             for (int y = 0; y < 7; y++)
@@ -25,8 +33,14 @@ namespace Tests.Dem
                 }
             }
 
-            IContoursSet contours = new Brirera5IsopletingAlgorithm(new TaskExecutionContext(TaskReportVerbosityLevel.None))
+            return new Brirera5IsopletingAlgorithm(new TaskExecutionContext(TaskReportVerbosityLevel.None))
                 .Isoplete(dem, new IsopleteSettings { ElevationInterval = 20 });
+        }
+
+        [Fact]
+        public void IsopletingAHillGivesOneClosedRingPerLevel()
+        {
+            IContoursSet contours = IsopleteHill();
 
             // Levels 40..100; 40 lies below every cell, so it has no line.
             Assert.Equal(new[] { 60.0, 80.0, 100.0 }, contours.EnumerateElevations().Select(e => e.Elevation).OrderBy(e => e).ToArray());
@@ -43,6 +57,38 @@ namespace Tests.Dem
                 }
 
                 previous = line.Bounds;
+            }
+        }
+
+        [Fact]
+        public void ContoursStoredInSqliteAndAsShapefileReadBackWithTheirLevels()
+        {
+            IContoursSet contours = IsopleteHill();
+            // Each level with the number of points of its lines.
+            Func<IContoursSet, string> levels = set => string.Join(" ", set.EnumerateElevations().OrderBy(e => e.Elevation)
+                .Select(e => e.Elevation + ":" + e.EnumerateLines().Sum(l => l.Points.PointsCount)));
+            const string expected = "60:21 80:13 100:5";
+            Assert.Equal(expected, levels(contours));
+
+            string dir = DataServicesChest.CreateTempDirectory();
+            try
+            {
+                using (Chest chest = KartaStart.CreateChest())
+                {
+                    IFileSystem fileSystem = chest.Fetch<IFileSystem>().Instance;
+                    var sqlite = new ContoursInSqliteDataSource(Path.Combine(dir, "contours.sqlite"), fileSystem);
+                    sqlite.StoreContours(contours);
+                    Assert.Equal(expected, levels(sqlite.FetchContours(20, contours.BoundingBox)));
+
+                    var shapefile = new ContoursAsShapefileDataSource(Path.Combine(dir, "contours.shp"), fileSystem);
+                    shapefile.StoreContours(contours);
+                    Assert.True(File.Exists(Path.Combine(dir, "contours.dbf")));
+                    Assert.Equal(expected, levels(shapefile.FetchContours(20, contours.BoundingBox)));
+                }
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
             }
         }
     }

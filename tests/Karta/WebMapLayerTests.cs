@@ -7,6 +7,7 @@ using System.Threading;
 using Karta.DataSources;
 using Karta.DataSources.WebMaps;
 using Karta.DataSources.WebMaps.Providers;
+using Karta.Host;
 using Karta.Scripting.Parameters;
 using Karta.Services.Tiling;
 using Valtenor.Common.Caching;
@@ -15,6 +16,8 @@ using Valtenor.Common.Misc;
 using Valtenor.Common.Props;
 using Valtenor.Common.Tasks;
 using Valtenor.Geometry;
+using Valtenor.MapProjections;
+using TreasureChest;
 using Xunit;
 
 namespace Tests.Karta
@@ -171,6 +174,24 @@ namespace Tests.Karta
             finally
             {
                 Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void OsmProviderTurnsAMapUrlIntoAPositionAndBack()
+        {
+            using (Chest chest = KartaStart.CreateChest())
+            {
+                IWebMapProvider provider = chest.Fetch<IWebMapProviderFactory>().Instance.CreateWebMapProvider("mapnik");
+
+                IMapObserver position = provider.ExtractMapPositionFromUrl(
+                    new Uri("https://www.openstreetmap.org/?lat=46.0512&lon=14.5061&zoom=13"));
+
+                Assert.Equal(46.0512, position.GetParameter<double>(MapObserverParameter.CenterLatitude));
+                Assert.Equal(14.5061, position.GetParameter<double>(MapObserverParameter.CenterLongitude));
+                Assert.Equal(13.0, position.GetParameter<double>(MapObserverParameter.Zoom));
+                Assert.Equal("http://www.openstreetmap.org/?lat=46.0512&lon=14.5061&zoom=13&layers=B000FTF",
+                    provider.GetMapUrl(position).ToString());
             }
         }
     }
