@@ -295,6 +295,7 @@ namespace Karta.WinForms
             {
                 highlighter.Dispose();
             }
+            selectionHandlesPaintTimer.Dispose();
         }
 
         /// <summary>
