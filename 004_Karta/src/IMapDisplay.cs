@@ -9,7 +9,7 @@ namespace Karta
 	/// <summary>
 	/// The on-screen map view: viewport, input events, docking and highlighting.
 	/// </summary>
-	public interface IMapDisplay : IMapViewport, ITouchScreen, IDockableView, IMovableView, IView, IDisposable
+	public interface IMapDisplay : IMapViewport, ITouchScreen, IDockableView, IMovableView, IView, IDisposable, IMapContextMenu
 	{
 		#region Properties
 

@@ -15,11 +15,31 @@ namespace Tests.Karta
 {
     public class PrintingBoundsMouseTests
     {
-        private static void Mouse(Control control, string what, MouseButtons buttons, int x, int y)
+        internal static void Mouse(Control control, string what, MouseButtons buttons, int x, int y)
         {
             MethodInfo handler = typeof(Control).GetMethod("OnMouse" + what, BindingFlags.Instance | BindingFlags.NonPublic,
                 null, new[] { typeof(MouseEventArgs) }, null);
             handler.Invoke(control, new object[] { new MouseEventArgs(buttons, buttons == MouseButtons.None ? 0 : 1, x, y, 0) });
+        }
+
+        /// <summary>
+        /// Shows the main window over a lake map with printing bounds on the view rectangle from
+        /// (100, 100) to (300, 250).
+        /// </summary>
+        internal static MapDisplayControl ShowPrintingBounds(Chest chest, string directory)
+        {
+            IMap map = OsmMapExportTests.CreateMapWithLake(chest, directory);
+            chest.Fetch<MainPresenter>();
+            var display = (MapDisplayControl)chest.Fetch<IMapDisplay>().Instance;
+            display.FindForm().Show();
+            Application.DoEvents();
+
+            var bounds = (WebMercatorPrintingBounds)((MapProjectionBase)map.MapProjection).CreatePrintingBounds();
+            bounds.SetPrintingBoundsUsingViewBounds(100, 100, 300, 250);
+            chest.Fetch<PrintingBoundsScriptingParameter>().Instance.SetValue(bounds);
+            // Painting registers the control areas of the printing bounds element.
+            display.Refresh();
+            return display;
         }
 
         [Fact]
@@ -31,18 +51,9 @@ namespace Tests.Karta
             {
                 using (Chest chest = KartaStart.CreateChest())
                 {
-                    IMap map = OsmMapExportTests.CreateMapWithLake(chest, directory);
-                    chest.Fetch<MainPresenter>();
-                    var display = (MapDisplayControl)chest.Fetch<IMapDisplay>().Instance;
+                    MapDisplayControl display = ShowPrintingBounds(chest, directory);
                     Form form = display.FindForm();
-                    form.Show();
-                    Application.DoEvents();
-
-                    var bounds = (WebMercatorPrintingBounds)((MapProjectionBase)map.MapProjection).CreatePrintingBounds();
-                    bounds.SetPrintingBoundsUsingViewBounds(100, 100, 300, 250);
-                    chest.Fetch<PrintingBoundsScriptingParameter>().Instance.SetValue(bounds);
-                    // Painting registers the control areas of the printing bounds element.
-                    display.Refresh();
+                    var bounds = (WebMercatorPrintingBounds)chest.Fetch<PrintingBoundsScriptingParameter>().Instance.FetchPrintingBounds();
 
                     // Hover the left edge and click it to select the bounds, then grab the band
                     // inside the edge and drag it by (30, 20).

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Windows.Forms;
@@ -9,6 +10,8 @@ using Valtenor.MapProjections;
 using Deska.EventHandling;
 using Deska.Infrastructure;
 using Deska.Mvp;
+using Deska.Texo;
+using Deska.Texo.Menus;
 using log4net;
 using Valtenor.Common.Events;
 using Karta.Infrastructure;
@@ -29,6 +32,10 @@ namespace Karta.MapControlling
 	{
 		public const char KeyCharSelectionMode = 's';
 		public const char KeyCharNormalMode = 'a';
+		/// <summary>
+		/// Tags the context menu's group of the selected element's items.
+		/// </summary>
+		private const string ElementMenuGroupTag = "element";
 
 		/// <summary>
 		/// Touch tolerance in pixels for hit-testing map elements on click.
@@ -56,6 +63,7 @@ namespace Karta.MapControlling
 		IDisplayHighlighter displayHighlighter;
 		readonly IKeyboardHandler keyboardHandler;
 		ITouchableMapAreas touchableMapAreas;
+		readonly IContextMenuController contextMenuController;
 
 		ITouchableMapElementControlArea currentlyHoveringControlArea;
 		ITouchableMapElementControlArea currentlyActiveSelectionArea;
@@ -65,7 +73,8 @@ namespace Karta.MapControlling
 
 		public MapDisplayController(IMapDisplay mapDisplay, IMainMapContext mainMapContext, IMapPainter mapPainter,
 		                            IEventAggregator eventAggregator, IKeyboardHandler keyboardHandler,
-		                            IMapDisplayControllerTimer timer, IMapElementsSelectionController selectionController, IErrorReporter errorReporter)
+		                            IMapDisplayControllerTimer timer, IMapElementsSelectionController selectionController, IErrorReporter errorReporter,
+		                            ITexoAutoFactory texoAutoFactory)
 			: base( mapDisplay )
 		{
 			this.map = mainMapContext.MainMap;
@@ -76,6 +85,7 @@ namespace Karta.MapControlling
 			this.timer = timer;
 			this.selectionController = selectionController;
 			this.errorReporter = errorReporter;
+			this.contextMenuController = texoAutoFactory.CreateContextMenuController( mapDisplay.ContextMenuElement );
 
 			currentMapRenderingSettings.Options = MapRenderingOptions.Interactive;
 
@@ -296,7 +306,49 @@ namespace Karta.MapControlling
 
     void MapTouchScreen_OnKeyPress( object sender, TouchScreenEventArgs e )
     {
+      if( e.KeyPressedChar == KeyCharSelectionMode )
+      {
+        controllerStateMachine.FireEvent( MapControllerEvent.KeySelectionModePressedEvent );
+      }
+      else if( e.KeyPressedChar == KeyCharNormalMode )
+      {
+        controllerStateMachine.FireEvent( MapControllerEvent.KeyNormalModePressedEvent );
+      }
+
       keyboardHandler.HandleKey(e.KeyPressedChar, "map");
+    }
+
+    /// <summary>
+    /// Opening is a right click: it selects a hovered element, or clears the selection over empty
+    /// map. The selected element's items replace the previous element's; with none, the menu does
+    /// not open.
+    /// </summary>
+    void MapTouchScreen_OnContextMenuOpening( object sender, CancelEventArgs e )
+    {
+      RaiseRightMouseClickEvent();
+      contextMenuController.RemoveMenuGroup( ElementMenuGroupTag );
+
+      var menuGroup = new MenuGroup { Tag = ElementMenuGroupTag };
+      if( selectedElement != null )
+      {
+        foreach( var menuItem in selectedElement.ListElementMenuItems() )
+        {
+          menuGroup.AddMenuComponent( menuItem );
+        }
+      }
+
+      e.Cancel = menuGroup.Items.Count == 0;
+      if( e.Cancel )
+      {
+        return;
+      }
+
+      // The empty second group puts a separator tagged with the element group under its items,
+      // which is what RemoveMenuGroup finds them by.
+      var menuStructure = new MenuItemsList( null );
+      menuStructure.AddGroup( menuGroup );
+      menuStructure.AddGroup( new MenuGroup() );
+      contextMenuController.RegisterMenuStructure( menuStructure );
     }
 
     void MapTouchScreen_OnKeyUp( object sender, TouchScreenEventArgs e )
@@ -867,6 +919,7 @@ namespace Karta.MapControlling
 			View.TouchScreenMouseMove += MapTouchScreen_OnMouseMove;
 			View.TouchScreenMouseUp += MapTouchScreen_OnMouseUp;
 			View.TouchScreenMouseWheel += MapTouchScreen_OnMouseWheel;
+			View.TouchScreenContextMenuOpening += MapTouchScreen_OnContextMenuOpening;
 		}
 
 		void SubscribeToTimerEvents()

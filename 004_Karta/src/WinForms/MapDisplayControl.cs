@@ -286,6 +286,7 @@ namespace Karta.WinForms
             base.Dispose(disposing);
 
             painter = null;
+            selectionHandlesPaintTimer.Dispose();
 
             if (painterRegistry != null)
             {

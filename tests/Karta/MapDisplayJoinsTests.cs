@@ -1,0 +1,121 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Valtenor.Common.Events;
+using Valtenor.Common.Props;
+using Valtenor.MapProjections;
+using Deska.EventHandling;
+using Deska.Mvp.Presenters;
+using Deska.Texo.WinForms;
+using Karta;
+using Karta.Host;
+using Karta.MapProjections.WebMercator;
+using Karta.Scripting.Parameters;
+using Karta.WinForms;
+using TreasureChest;
+using Xunit;
+using MapDisplayController = Karta.MapControlling.MapDisplayController;
+
+namespace Tests.Karta
+{
+    /// <summary>
+    /// The map display's context menu, its selection-mode keys and the typed paper margins, on the
+    /// chest the program's start builds.
+    /// </summary>
+    public class MapDisplayJoinsTests
+    {
+        private static MapDisplayControl ShowDisplay(Chest chest)
+        {
+            chest.Fetch<MainPresenter>();
+            var display = (MapDisplayControl)chest.Fetch<IMapDisplay>().Instance;
+            display.FindForm().Show();
+            Application.DoEvents();
+            return display;
+        }
+
+        [Fact]
+        public void RightClickOnThePrintingBoundsOffersClearingThemAndEmptyMapOffersNothing()
+        {
+            using (Chest chest = KartaStart.CreateChest())
+            {
+                string directory = DataServicesChest.CreateTempDirectory();
+                MapDisplayControl display = PrintingBoundsMouseTests.ShowPrintingBounds(chest, directory);
+                Directory.Delete(directory, true);
+                ContextMenuStrip menu = ((WinFormsContextMenu)display.ContextMenuElement).NativeMenu;
+                MethodInfo onOpening = typeof(ToolStripDropDown).GetMethod("OnOpening", BindingFlags.Instance | BindingFlags.NonPublic);
+
+                // Nothing hovered or selected: the menu does not open.
+                var opening = new CancelEventArgs();
+                onOpening.Invoke(menu, new object[] { opening });
+                Assert.True(opening.Cancel);
+
+                // Hovering the left edge, the opening selects the bounds and shows their item.
+                PrintingBoundsMouseTests.Mouse(display, "Move", MouseButtons.None, 100, 175);
+                opening = new CancelEventArgs();
+                onOpening.Invoke(menu, new object[] { opening });
+                Assert.False(opening.Cancel);
+                var item = menu.Items.OfType<ToolStripMenuItem>().Single();
+                Assert.Equal("C&lear Printing Bounds", item.Text);
+
+                item.PerformClick();
+                Assert.False(chest.Fetch<PrintingBoundsScriptingParameter>().Instance.IsExplicitlySet);
+                display.FindForm().Close();
+            }
+        }
+
+        [Fact]
+        public void KeysSAndASwitchSelectionModeOnAndOff()
+        {
+            using (Chest chest = KartaStart.CreateChest())
+            {
+                KartaStart.CreateMainMap(chest);
+                MapDisplayControl display = ShowDisplay(chest);
+                var controller = chest.Fetch<MapDisplayController>().Instance;
+
+                display.OnTouchScreenKeyPress(new KeyPressEventArgs(MapDisplayController.KeyCharSelectionMode));
+                Assert.Equal(Cursors.Hand, display.Cursor);
+                Assert.Equal(MapRenderingOptions.Interactive | MapRenderingOptions.Selection, controller.CurrentMapRenderingSettings.Options);
+
+                display.OnTouchScreenKeyPress(new KeyPressEventArgs(MapDisplayController.KeyCharNormalMode));
+                Assert.Equal(Cursors.Arrow, display.Cursor);
+                Assert.Equal(MapRenderingOptions.Interactive, controller.CurrentMapRenderingSettings.Options);
+                display.FindForm().Close();
+            }
+        }
+
+        [Fact]
+        public void MarginsTypedInThePropertiesWindowChangeThePrintingBounds()
+        {
+            using (Chest chest = KartaStart.CreateChest())
+            {
+                IMap map = KartaStart.CreateMainMap(chest);
+                ShowDisplay(chest);
+                chest.Fetch<IUserSettings>().Instance.SetValue(PropertiesPresenter.SettingVisible, true);
+                var bounds = (WebMercatorPrintingBounds)((MapProjectionBase)map.MapProjection).CreatePrintingBounds();
+                bounds.SetPrintingBoundsUsingViewBounds(100, 100, 300, 250);
+                chest.Fetch<IEventAggregator>().Instance.SendMessage(new ObjectsSelectedEvent(bounds));
+                Application.DoEvents();
+
+                // What the grid does with the typed text: the row's converter, then its SetValue.
+                Form properties = Application.OpenForms.Cast<Form>().Single(f => f.Text == "Properties" && f.Visible);
+                object shown = FindGrid(properties).SelectedObject;
+                var margins = TypeDescriptor.GetProperties(shown)["Margins"];
+                margins.SetValue(shown, margins.Converter.ConvertFromString("5,10,5,10"));
+                Assert.Equal("5,10,5,10", bounds.Paper.Margins.SerializeToString());
+                Assert.Equal("5,10,5,10", margins.Converter.ConvertToString(margins.GetValue(shown)));
+
+                Assert.ThrowsAny<Exception>(() => { margins.Converter.ConvertFromString("5,10"); });
+                Assert.Equal("5,10,5,10", bounds.Paper.Margins.SerializeToString());
+                properties.Close();
+            }
+        }
+
+        private static PropertyGrid FindGrid(Control control)
+        {
+            return control as PropertyGrid ?? control.Controls.Cast<Control>().Select(FindGrid).FirstOrDefault(g => g != null);
+        }
+    }
+}
