@@ -15,7 +15,7 @@ namespace Tests.Karta
     [Collection(DataServicesChest.CollectionName)]
     public class GpxLayerTests
     {
-        private static string Gpx(double lon1, double lat1, double lon2, double lat2)
+        internal static string Gpx(double lon1, double lat1, double lon2, double lat2)
         {
             return string.Format(CultureInfo.InvariantCulture,
                 "<?xml version=\"1.0\"?><gpx version=\"1.1\" creator=\"test\" xmlns=\"http://www.topografix.com/GPX/1/1\">" +

@@ -2,53 +2,63 @@ using System.Windows.Forms;
 using Karta.MapControlling;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
+using System.Linq;
+using Deska.EventHandling;
+using Valtenor.Common.Events;
 
 namespace Karta.MapControlling
 {
 	/// <summary>
-	/// This is just a stub class. Selecting map elements is not implemented;
-	/// only the check for the Ctrl modifier is performed.
+	/// Keeps the elements touched in selection mode in <see cref="SelectedMapElements"/> (Ctrl
+	/// adds to the selection) and sends the selected objects to the listeners.
 	/// </summary>
 	public class DefaultMapElementsSelectionController : IMapElementsSelectionController
 	{
-		[SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
 		SelectedMapElements selectedMapElements;
+		readonly IEventAggregator eventAggregator;
 
-		public DefaultMapElementsSelectionController(SelectedMapElements selectedMapElements)
+		public DefaultMapElementsSelectionController(SelectedMapElements selectedMapElements, IEventAggregator eventAggregator)
 		{
 			this.selectedMapElements = selectedMapElements;
+			this.eventAggregator = eventAggregator;
 		}
 
-		/// <summary>
-		/// The mass-selected elements are not recorded. Only the modifier check runs.
-		/// </summary>
 		public void MapElementsMassSelected(IList<ITouchableMapElement> mapElements, Keys keyModifiers)
 		{
 			this.ClearSelectionIfCtrlWasNotUsed(keyModifiers);
+			foreach (ITouchableMapElement mapElement in mapElements)
+				selectedMapElements.SelectElement(mapElement);
+			this.SendSelectedObjects();
 		}
 
 		public void MapElementTouched(ITouchableMapElement mapElement, Keys keyModifiers)
 		{
 			this.ClearSelectionIfCtrlWasNotUsed(keyModifiers);
+			selectedMapElements.SelectElement(mapElement);
+			this.SendSelectedObjects();
 		}
 
 		public void NothingTouched(Keys keyModifiers)
 		{
 			this.ClearSelectionIfCtrlWasNotUsed(keyModifiers);
+			this.SendSelectedObjects();
+		}
+
+		void SendSelectedObjects()
+		{
+			eventAggregator.SendMessage(new ObjectsSelectedEvent(selectedMapElements.SelectedElements.Select(e => e.EditableObject).ToList()));
 		}
 
 		void ClearSelectionIfCtrlWasNotUsed(Keys keyModifiers)
 		{
 			// Ctrl adds to the selection, so clearing is requested only when Ctrl is not held.
-			// ClearSelection has no body, so no handler here changes any state.
 			if ((keyModifiers & Keys.Control) == Keys.None)
 				this.ClearSelection();
 		}
 
-		[SuppressMessage("Microsoft.Performance", "CA1822:MarkMembersAsStatic")]
 		void ClearSelection()
 		{
-			// do nothing at the moment
+			selectedMapElements.Clear();
 		}
 	}
 }

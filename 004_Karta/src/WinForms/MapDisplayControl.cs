@@ -286,7 +286,6 @@ namespace Karta.WinForms
             base.Dispose(disposing);
 
             painter = null;
-            selectionHandlesPaintTimer.Dispose();
 
             if (painterRegistry != null)
             {
