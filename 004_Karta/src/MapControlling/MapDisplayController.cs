@@ -384,7 +384,8 @@ namespace Karta.MapControlling
 		void MapTouchScreen_OnMouseDown(object sender, TouchScreenEventArgs e)
 		{
 			// The location is recorded for every button, but only the left button drives the state
-			// machine here.
+			// machine here. A press gives the display the keyboard, so the mode keys reach it.
+			View.Focus();
 			RecordMouseLocation( e );
 
 			if( ( e.Buttons & MouseButtons.Left ) != 0 )
