@@ -32,7 +32,10 @@ namespace Tests.Karta
     /// </summary>
     public class MapDisplayJoinsTests
     {
-        private static MapDisplayControl ShowDisplay(Chest chest)
+        /// <summary>
+        /// Shows the main window with its map display, as the program's start does.
+        /// </summary>
+        internal static MapDisplayControl ShowDisplay(Chest chest)
         {
             chest.Fetch<MainPresenter>();
             var display = (MapDisplayControl)chest.Fetch<IMapDisplay>().Instance;
@@ -136,7 +139,8 @@ namespace Tests.Karta
                 Application.DoEvents();
 
                 // What the grid does with the typed text: the row's converter, then its SetValue.
-                Form properties = Application.OpenForms.Cast<Form>().Single(f => f.Text == "Properties" && f.Visible);
+                // An earlier test's window may still be open; this chest's window is the newest.
+                Form properties = Application.OpenForms.Cast<Form>().Last(f => f.Text == "Properties" && f.Visible);
                 object shown = FindGrid(properties).SelectedObject;
                 var margins = TypeDescriptor.GetProperties(shown)["Margins"];
                 margins.SetValue(shown, margins.Converter.ConvertFromString("5,10,5,10"));

@@ -59,7 +59,7 @@ namespace Tests.Karta
         /// Exports a copy of the map over 14.99..15.02 E, 45.99..46.02 N at zoom 14 into map.png
         /// in the directory, as the export command does, and gives the projection of the picture.
         /// </summary>
-        private static PrintingProjectionData Export(IChest chest, IMap map, string directory, MapBitmapExportingSettings settings)
+        internal static PrintingProjectionData Export(IChest chest, IMap map, string directory, MapBitmapExportingSettings settings)
         {
             var bounds = (WebMercatorPrintingBounds)((MapProjectionBase)map.MapProjection).CreatePrintingBounds();
             bounds.SetBoundsUsingRectangularGeometryBounds(new RectangularGeometryBounds(4326, 14.99, 45.99, 15.02, 46.02));

@@ -29,10 +29,7 @@ namespace Tests.Karta
         internal static MapDisplayControl ShowPrintingBounds(Chest chest, string directory)
         {
             IMap map = OsmMapExportTests.CreateMapWithLake(chest, directory);
-            chest.Fetch<MainPresenter>();
-            var display = (MapDisplayControl)chest.Fetch<IMapDisplay>().Instance;
-            display.FindForm().Show();
-            Application.DoEvents();
+            MapDisplayControl display = MapDisplayJoinsTests.ShowDisplay(chest);
 
             var bounds = (WebMercatorPrintingBounds)((MapProjectionBase)map.MapProjection).CreatePrintingBounds();
             bounds.SetPrintingBoundsUsingViewBounds(100, 100, 300, 250);
