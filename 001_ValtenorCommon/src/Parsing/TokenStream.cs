@@ -95,6 +95,7 @@ namespace Valtenor.Common.Parsing
 		public void Reset()
 		{
 			tokenEnumerator.Reset();
+			eof = false;
 			// Back before the first token, with the position at offset 0 (0/0).
 			lastPosition = new TextPosition(0);
 		}
