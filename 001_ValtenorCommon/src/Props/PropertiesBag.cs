@@ -316,12 +316,11 @@ namespace Valtenor.Common.Props
                         return value;
                     }
 
-                    // A missing value with no configured default throws instead of returning null;
-                    // this matches GetRequired, not Get.
+                    // A missing value with no configured default returns null; this matches Get,
+                    // not GetRequired.
                     if (!descriptor.IsDefaultValueConfigured)
                     {
-                        throw new KeyNotFoundException(string.Format(CultureInfo.InvariantCulture, "Property '{0}' does not have a value.", propertyId))
-;
+                        return null;
                     }
 
                     return descriptor.DefaultValue;
