@@ -152,6 +152,7 @@ namespace Valtenor.Cartography
             set
             {
                 x = value;
+                RecalculateParameters();
             }
         }
 
@@ -164,6 +165,7 @@ namespace Valtenor.Cartography
             set
             {
                 y = value;
+                RecalculateParameters();
             }
         }
 
