@@ -115,6 +115,11 @@ namespace Valtenor.DemLibrary
                 aspect = -aspect;
             }
 
+            if (aspect < 0)
+            {
+                aspect += Math.PI * 2;
+            }
+
             // A nonzero gradient with aspect 0 is reported as 2*PI, so 0 means flat.
             if (MathExt.IsNotZero(dx) || MathExt.IsNotZero(dy))
             {                
