@@ -64,15 +64,14 @@ namespace Valtenor.DemLibrary.Isopleting
                         if (x < dem.RasterWidth - 1)
                         {
                             neighbour = dem.GetCellValueDouble(x + 1, y);
-                            // A missing right neighbour skips the rest of this cell, including its
-                            // vertical edge.
-                            if (neighbour == null)
-                                continue;
-
-                            if (value.GetValueOrDefault() <= elevation && elevation < neighbour.GetValueOrDefault())
-                                MarkAdjacent(x, y, AdjacencyType.Horizontal, true);
-                            else if (neighbour.GetValueOrDefault() <= elevation && elevation < value.GetValueOrDefault())
-                                MarkAdjacent(x, y, AdjacencyType.Horizontal, false);
+                            // A missing right neighbour skips only the horizontal edge of this cell.
+                            if (neighbour != null)
+                            {
+                                if (value.GetValueOrDefault() <= elevation && elevation < neighbour.GetValueOrDefault())
+                                    MarkAdjacent(x, y, AdjacencyType.Horizontal, true);
+                                else if (neighbour.GetValueOrDefault() <= elevation && elevation < value.GetValueOrDefault())
+                                    MarkAdjacent(x, y, AdjacencyType.Horizontal, false);
+                            }
                         }
 
                         if (y < dem.RasterHeight - 1)
