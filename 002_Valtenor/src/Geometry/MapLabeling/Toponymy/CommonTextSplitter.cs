@@ -50,10 +50,9 @@ namespace Valtenor.Geometry.MapLabeling.Toponymy
 					{
 						words.Add(text.Substring(startIndex, partLen));
 					}
-					// startIndex is set to the space itself, so every word after a space starts
-					// with that space (" Jean"); partLen > 0 only drops an empty part when spaces
-					// are adjacent.
-					startIndex = currIndex;
+					// startIndex is set past the space, so no word keeps it; partLen > 0 drops the
+					// empty part when spaces are adjacent.
+					startIndex = currIndex + 1;
 					currIndex++;
 				}
 				else if (text[currIndex] == '-')
