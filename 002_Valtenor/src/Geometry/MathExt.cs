@@ -33,7 +33,9 @@ namespace Valtenor.Geometry
 
 		public static bool AlmostEquals(this double value1, double value2)
 		{
-			return Math.Abs(value1 - value2).IsZero();
+			// Relative tolerance of one unit of double precision (2^-52).
+			return value1 == value2 ||
+				Math.Abs(value1 - value2) < 2.220446049250313E-16*Math.Max(Math.Abs(value1), Math.Abs(value2));
 		}
 
 		public static bool IsNotZero(this double value)
@@ -48,7 +50,9 @@ namespace Valtenor.Geometry
 
 		public static bool AlmostEquals(this float value1, float value2)
 		{
-			return Math.Abs(value1 - value2).IsZero();
+			// Relative tolerance of one unit of single precision (2^-23).
+			return value1 == value2 ||
+				Math.Abs(value1 - value2) < 1.1920929E-07f*Math.Max(Math.Abs(value1), Math.Abs(value2));
 		}
 
 		public static bool IsNotZero(this float value)
