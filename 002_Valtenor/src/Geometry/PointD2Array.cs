@@ -181,7 +181,7 @@ namespace Valtenor.Geometry {
         public object CloneDeep() {
             PointD2Array clone = new PointD2Array( pointsCount );
             clone.pointsCount = this.pointsCount;
-            Array.Copy( coords, clone.coords, coords.Length );
+            Array.Copy( coords, clone.coords, pointsCount << 1 );
             return clone;
         }
         #endregion
