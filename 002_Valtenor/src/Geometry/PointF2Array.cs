@@ -300,7 +300,7 @@ namespace Valtenor.Geometry
 		public string ToCoordsListString()
 		{
 			// We dont want to serialize excess points from the .coords array.
-			return coords.Concat(c => c.ToString("R", CultureInfo.InvariantCulture), "f, ", 0, pointsCount*2);
+			return coords.Concat(c => c.ToString("R", CultureInfo.InvariantCulture), ", ", 0, pointsCount*2);
 		}
 
 		#endregion
