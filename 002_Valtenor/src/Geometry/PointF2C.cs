@@ -54,7 +54,9 @@ namespace Valtenor.Geometry
 		{
 			if (obj == null)
 				return false;
-			IPointF2 point = (IPointF2)obj;
+			IPointF2 point = obj as IPointF2;
+			if (point == null)
+				return false;
 			return x.Equals(point.X) && y.Equals(point.Y);
 		}
 
