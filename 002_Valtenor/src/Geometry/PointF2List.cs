@@ -57,9 +57,9 @@ namespace Valtenor.Geometry
 		/// </summary>
 		public bool IsClosed
 		{
-			// There is no empty-list guard here. On an empty list GetX(0) makes the list indexer
-			// throw, and a single point reports closed.
-			get { return MathExt.AlmostEquals(GetX(0), GetX(pointsCount - 1)) &&
+			// An empty list reports not closed, and a single point reports closed.
+			get { return pointsCount > 0 &&
+						 MathExt.AlmostEquals(GetX(0), GetX(pointsCount - 1)) &&
 						 MathExt.AlmostEquals(GetY(0), GetY(pointsCount - 1)); }
 		}
 
