@@ -70,7 +70,10 @@ namespace Valtenor.Rasters
 			// A null resolver means no external DTDs or entities are fetched while loading the
 			// sidecar.
 			doc.XmlResolver = null;
-			doc.Load(fileSystem.OpenFileToRead(georefFileName));
+			using (var georefStream = fileSystem.OpenFileToRead(georefFileName))
+			{
+				doc.Load(georefStream);
+			}
 
 			BitmapGeorefData georef = ParseGeorefXml(doc, georefFileName);
 
