@@ -48,35 +48,38 @@ namespace Valtenor.SpatialReferencing.Transformations {
 
 
 		/* adjust axis */
-		[SuppressMessage("Microsoft.Usage", "CA1801:ReviewUnusedParameters", MessageId = "denorm")]
 		static void AdjustAxis(ISpatialReferenceSystem crs, bool denorm, System.Nullable<double>[] coords) {
 			// Reads three axis letters, so Axis needs at least three characters. West, south and
 			// down flip the sign, and any other letter throws.
+			System.Nullable<double>[] src = (System.Nullable<double>[])coords.Clone();
 			for(int i = 0; i < 3; i++) {
-				System.Nullable<double> t = coords[i];
 				char pos = crs.Axis[i];
+				int j = (pos == 'e' || pos == 'w') ? 0 : (pos == 'n' || pos == 's') ? 1 : 2;
+				int from = denorm ? j : i;
+				int to = denorm ? i : j;
+				System.Nullable<double> t = src[from];
 
 				switch(pos) {
 					case 'e':
-						coords[i] = t;
+						coords[to] = t;
 						break;
 					case 'w':
-						coords[i] = -t;
+						coords[to] = -t;
 						break;
 					case 'n':
-						coords[i] = t;
+						coords[to] = t;
 						break;
 					case 's':
-						coords[i] = -t;
+						coords[to] = -t;
 						break;
 					case 'u':
-						if(coords[i] != null) {
-							coords[2] = t;
+						if(t != null) {
+							coords[to] = t;
 						}
 						break;
 					case 'd':
-						if(coords[i] != null) {
-							coords[2] = -t;
+						if(t != null) {
+							coords[to] = -t;
 						}
 						break;
 					default:
