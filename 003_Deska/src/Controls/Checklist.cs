@@ -178,15 +178,15 @@ namespace Deska.Controls
 
 		private void PaintItems(PaintEventArgs e)
 		{
-			textColumnRight = 0;
+			textColumnRight = AutoScrollPosition.X;
 
 			using (var brush = new SolidBrush(ForeColor))
 			{
-				var y = Margin.Top;
+				var y = Margin.Top + AutoScrollPosition.Y;
 
 				foreach (var item in items)
 				{
-					var x = Margin.Left;
+					var x = Margin.Left + AutoScrollPosition.X;
 
 					var checkBoxImage = item.IsChecked ? checkedImage : uncheckedImage;
 					// Centres the image on its line using integer division. Example: line height
@@ -215,7 +215,7 @@ namespace Deska.Controls
 			// drawn.
 			buttonsTracker.Clear();
 
-			var y = Margin.Top;
+			var y = Margin.Top + AutoScrollPosition.Y;
 			// One shared delete column, 5 pixels right of the widest text.
 			var x = textColumnRight + 5;
 			foreach (var item in items)
@@ -238,8 +238,8 @@ namespace Deska.Controls
 
 			// The scroll extent reaches the delete column's right edge and the bottom of the last
 			// line. An empty list gives a height of Margin.Top.
-			maxX = x + deleteButtonImage.Width;
-			maxY = y;
+			maxX = x + deleteButtonImage.Width - AutoScrollPosition.X;
+			maxY = y - AutoScrollPosition.Y;
 			AutoScrollMinSize = new Size(maxX, maxY);
 		}
 	}
