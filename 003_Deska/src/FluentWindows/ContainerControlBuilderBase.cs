@@ -208,11 +208,11 @@ namespace Deska.FluentWindows
 
         public RichTextBoxBuilder AddRichTextBox(string id)
         {
-            // The name carries the TextBox prefix, not RichTextBox, so a lookup must use the
-            // TextBox form of the id.
+            // The name carries the RichTextBox prefix, so a lookup must use the
+            // RichTextBox form of the id.
             var textBox = new RichTextBox
                 {
-                    Name = ConstructControlId<TextBox>(id)
+                    Name = ConstructControlId<RichTextBox>(id)
                 };
             var builder = new RichTextBoxBuilder(textBox);
             Add(builder);
