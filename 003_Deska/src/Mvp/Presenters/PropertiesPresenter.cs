@@ -55,9 +55,10 @@ namespace Deska.Mvp.Presenters
 
 			lock (editingPresenters) {
 				currentEditorPresenter = FindEditingPresenterForObject(message.Object);
-				// With no matching editor the grid is cleared, but the previously shown object
-				// stays recorded as current.
+				// With no matching editor the grid is cleared and no object stays recorded as
+				// current.
 				if (currentEditorPresenter == null) {
+					currentlyShownObject = null;
 					View.ClearGrid();
 					return;
 				}
@@ -88,6 +89,7 @@ namespace Deska.Mvp.Presenters
 		public void HandleEvent(ObjectDeletedEvent message)
 		{
 			if (message.Obj == currentlyShownObject) {
+				currentlyShownObject = null;
 				View.ClearGrid();
 			}
 		}
