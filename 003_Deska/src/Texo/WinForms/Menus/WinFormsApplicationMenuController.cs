@@ -87,6 +87,7 @@ namespace Deska.Texo.WinForms.Menus {
 			// Native items are removed before the model's children, so a later UpdateMenu rebuilds
 			// from an empty list.
 			syncContext.Run(() => {
+				UnregisterSubtree(taggedItems[menuItemListTag]);
 				DestroySubtree(taggedItems[menuItemListTag]);
 				(taggedItems[menuItemListTag].Tag as MenuComponent).RemoveChildren();
 			});
@@ -132,6 +133,21 @@ namespace Deska.Texo.WinForms.Menus {
 				if (child is ToolStripMenuItem)
 					DestroySubtree((ToolStripMenuItem)child);
 				child.Dispose();
+			}
+		}
+
+		void UnregisterSubtree(ToolStripMenuItem toolStripMenuItem) {
+			foreach (ToolStripItem child in toolStripMenuItem.DropDownItems) {
+				var childItem = child as ToolStripMenuItem;
+				if (childItem == null)
+					continue;
+				var component = childItem.Tag as MenuComponent;
+				if (component != null && component.Tag != null)
+					taggedItems.Remove(component.Tag);
+				var menuItem = component as MenuItem;
+				if (menuItem != null && menuItem.IsSwitch)
+					switchesMap.Remove(menuItem.SettingName);
+				UnregisterSubtree(childItem);
 			}
 		}
 
