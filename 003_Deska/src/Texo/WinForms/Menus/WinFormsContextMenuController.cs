@@ -143,6 +143,18 @@ namespace Deska.Texo.WinForms.Menus
 					break;
 				}
 
+				var component = item.Tag as MenuComponent;
+				if (component != null && component.Tag != null)
+				{
+					taggedItems.Remove(component.Tag);
+				}
+
+				var switchItem = component as MenuItem;
+				if (switchItem != null && switchItem.IsSwitch)
+				{
+					switchesMap.Remove(switchItem.SettingName);
+				}
+
 				contextMenuStrip.Items.RemoveAt(i);
 				item.Dispose();
 			}
