@@ -100,7 +100,8 @@ namespace Deska.Texo.WinForms
 
 		public void Clear()
 		{
-			// The recorded line offsets are not cleared here.
+			// The recorded line offsets are cleared together with the text.
+			linesOffsets.Clear();
 			textBox.Clear();
 		}
 
