@@ -211,8 +211,17 @@ namespace Deska.Texo.WinForms
 
             ((IWinFormsTexoGuiElement)first).Control.Dock = firstDockStyle;
             ((IWinFormsTexoGuiElement)second).Control.Dock = secondDockStyle;
-            this.parentPanel.AddElement(first);
-            this.parentPanel.AddElement(second);
+            if (secondDockStyle == DockStyle.Fill)
+            {
+                // The Fill control is added first so it is laid out last and takes the remaining space.
+                this.parentPanel.AddElement(second);
+                this.parentPanel.AddElement(first);
+            }
+            else
+            {
+                this.parentPanel.AddElement(first);
+                this.parentPanel.AddElement(second);
+            }
         }
 
         public void VerticalPanels(params ITexoGuiElement[] elements)
