@@ -97,6 +97,7 @@ namespace Deska.Texo.WinForms
 		public void Clear()
 		{
 			textBox.Clear();
+			linesOffsets.Clear();
 		}
 
 		public void SetTextForeColor(int color)
