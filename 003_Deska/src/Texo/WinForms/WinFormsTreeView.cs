@@ -34,7 +34,7 @@ namespace Deska.Texo.WinForms
 		public ITreeViewNode SelectedNode
 		{
 			// Wraps the native selection on every read; when nothing is selected the wrapper holds
-			// null and reading its Tag throws.
+			// null and its Tag is null.
 			get { return new WinFormsTreeViewNode(treeView.SelectedNode); }
 		}
 

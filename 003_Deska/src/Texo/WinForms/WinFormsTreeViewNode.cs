@@ -16,7 +16,7 @@ namespace Deska.Texo.WinForms
 
 		public object Tag
 		{
-			get { return node.Tag; }
+			get { return node == null ? null : node.Tag; }
 		}
 	}
 }
