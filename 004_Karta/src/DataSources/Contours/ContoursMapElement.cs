@@ -177,7 +177,7 @@ namespace Karta.DataSources.Contours
 				if (proj.IsHidden(p.Bounds)) continue;
 
 				IPointD2List contourPoints = p.Points;
-				IPointF2List projectedPoints = context.MapProjection.Project(contourPoints);
+				IPointF2List projectedPoints = proj.Project(contourPoints);
 
 				// Lines for which the interpolator returns null are dropped.
 				LineStringInfo msInfoFirst = curveInterpolator.InterpolateCurve(projectedPoints, interpolationParameters);
@@ -208,7 +208,7 @@ namespace Karta.DataSources.Contours
 			UpdateAndApplyContourLabelStyle(context);
 
 			contoursLabelingParameters.MaxDegreeOfParallelism = context.MaxDegreeOfParallelism;
-			contoursLabelingParameters.ViewBounds = new Bounds2(context.Viewport.X, context.Viewport.Y, context.Viewport.LogicalWidth, context.Viewport.LogicalHeight);
+			contoursLabelingParameters.ViewBounds = Bounds2.FromXYWH(context.Viewport.X, context.Viewport.Y, context.Viewport.LogicalWidth, context.Viewport.LogicalHeight);
 			ContoursLabels contoursLabels = new ContoursLabels();
 			contoursLabelingAlgorithm.LabelContours(contoursSet, contoursLabels, contoursLabelingParameters);
 			foreach (ContourLabel l in contoursLabels.Labels)
