@@ -198,7 +198,7 @@ namespace Karta.DataSources.Gpx
                 // float.MaxValue.
                 if (segment.PointsCount > 0)
                 {
-                    var points = ProjectSegmentPointsToViewIfVisible(segment, mapProjection);
+                    var points = ProjectSegmentPointsToViewIfVisible(segment, mapProjection.GetProjectionForSrid(4326));
                     if (points != null) {
                         viewPointsCache.AddSegmentViewPoints(segmentIndex, points);
                     }
