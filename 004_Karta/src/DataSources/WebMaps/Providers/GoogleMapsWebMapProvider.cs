@@ -46,16 +46,23 @@ namespace Karta.DataSources.WebMaps.Providers {
 		private Random rnd=new Random();
 
 		/// <summary>
-		/// Returns null when lat, lon or zoom is missing. A value that is present but not parseable
+		/// Reads lat, lon and zoom, or the ll and z written by GetMapUrl, and returns null when the
+		/// position or zoom is missing. A value that is present but not parseable
 		/// throws instead, and zoom must be an integer.
 		/// </summary>
 		public override IMapObserver ExtractMapPositionFromUrl(Uri mapUri) {
 			NameValueCollection parms=WebUtils.ParseQueryString(mapUri.Query);
-			if(parms["lat"]==null || parms["lon"]==null || parms["zoom"]==null) return null;
+			string latText=parms["lat"], lonText=parms["lon"], zoomText=parms["zoom"]??parms["z"];
+			if((latText==null || lonText==null) && parms["ll"]!=null) {
+				string[] ll=parms["ll"].Split(',');
+				latText=ll[0];
+				lonText=ll[1];
+			}
+			if(latText==null || lonText==null || zoomText==null) return null;
 
-			double lat=double.Parse(parms["lat"], CultureInfo.InvariantCulture);
-			double lon=double.Parse(parms["lon"], CultureInfo.InvariantCulture);
-			int zoom=int.Parse(parms["zoom"], CultureInfo.InvariantCulture);
+			double lat=double.Parse(latText, CultureInfo.InvariantCulture);
+			double lon=double.Parse(lonText, CultureInfo.InvariantCulture);
+			int zoom=int.Parse(zoomText, CultureInfo.InvariantCulture);
 			var result=new MapObserver();
 			result.SetParameter(MapObserverParameter.CenterLatitude, lat);
 			result.SetParameter(MapObserverParameter.CenterLongitude, lon);
