@@ -32,16 +32,22 @@ namespace Karta.DataSources.WebMaps.Providers {
 		public override int MaxZoom { get { return 19; } }
 
 		/// <summary>
-		/// Returns null when lat, lon or zoom is absent. A malformed value throws, and zoom must be
-		/// a whole number.
+		/// Reads lat, lon and zoom, or the cp (lat~lon) and lvl written by GetMapUrl, and returns null
+		/// when the position or zoom is absent. A malformed value throws, and zoom must be a whole number.
 		/// </summary>
 		public override IMapObserver ExtractMapPositionFromUrl(Uri mapUri) {
 			NameValueCollection parms=WebUtils.ParseQueryString(mapUri.Query);
-			if(parms["lat"]==null || parms["lon"]==null || parms["zoom"]==null) return null;
+			string latText=parms["lat"], lonText=parms["lon"], zoomText=parms["zoom"]??parms["lvl"];
+			if((latText==null || lonText==null) && parms["cp"]!=null) {
+				string[] cp=parms["cp"].Split('~');
+				latText=cp[0];
+				lonText=cp[1];
+			}
+			if(latText==null || lonText==null || zoomText==null) return null;
 
-			double lat=double.Parse(parms["lat"], CultureInfo.InvariantCulture);
-			double lon=double.Parse(parms["lon"], CultureInfo.InvariantCulture);
-			int zoom=int.Parse(parms["zoom"], CultureInfo.InvariantCulture);
+			double lat=double.Parse(latText, CultureInfo.InvariantCulture);
+			double lon=double.Parse(lonText, CultureInfo.InvariantCulture);
+			int zoom=int.Parse(zoomText, CultureInfo.InvariantCulture);
 			var result=new MapObserver();
 			result.SetParameter(MapObserverParameter.CenterLatitude, lat);
 			result.SetParameter(MapObserverParameter.CenterLongitude, lon);
