@@ -38,6 +38,7 @@ namespace Karta.DataSources.WebMaps.Providers {
 		/// </summary>
 		public override IMapObserver ExtractMapPositionFromUrl(Uri mapUri) {
 			NameValueCollection parms=WebUtils.ParseQueryString(mapUri.Query);
+			if(parms["lat"]==null) parms=WebUtils.ParseQueryString(mapUri.Fragment.TrimStart('#'));
 			if(parms["lat"]==null || parms["lon"]==null || parms["zoom"]==null) return null;
 
 			double lat=double.Parse(parms["lat"], CultureInfo.InvariantCulture);
