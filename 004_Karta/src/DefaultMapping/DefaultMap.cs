@@ -191,10 +191,9 @@ namespace Karta.DefaultMapping
             lock (this)
             {
                 DefaultMap res = new DefaultMap(layerFactory, mapRenderingContextFactory, mapProjectionFactory);
-                // Assigns the fields directly, bypassing the MapProjection setter, so the copy
-                // raises no MapProjectionChanged here.
-                res.mapProjection = mapProjection;
-                res.srs = srs;
+                // The copy gets its own projection for the same SRS, so neither map destroys a
+                // projection that the other still uses.
+                res.SetSrs(srs);
 
                 if (DefaultRuleset != null)
                     res.DefaultRuleset = DefaultRuleset.Clone();
