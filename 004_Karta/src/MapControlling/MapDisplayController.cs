@@ -234,6 +234,14 @@ namespace Karta.MapControlling
 		{
 			base.DisposeOfManagedResources();
 			timer.Dispose();
+			map.MapProjectionChanged -= OnMapProjectionChanged;
+			map.LayerAdded -= OnMapUpdated;
+			map.LayerRemoved -= OnMapUpdated;
+			map.LayerUpdated -= OnMapUpdated;
+			if( currentMapProjection != null )
+			{
+				currentMapProjection.MapProjectionParametersChanged -= OnMapProjectionParametersChanged;
+			}
 		}
 
 		private void SelectMapElementWithoutRaisingEvents( ITouchableMapElement mapElement )
@@ -648,7 +656,7 @@ namespace Karta.MapControlling
 				                                                   	} )
 				.WhenLeavingDo( x =>
 				                 	{
-				                 		currentMapRenderingSettings.Options |= MapRenderingOptions.Selection;
+				                 		currentMapRenderingSettings.Options = MapRenderingOptions.Interactive | MapRenderingOptions.Selection;
 				                 		View.RefreshDisplay();
 				                 	} );
 
