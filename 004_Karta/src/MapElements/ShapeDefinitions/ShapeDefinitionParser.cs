@@ -174,8 +174,16 @@ namespace Karta.MapElements.ShapeDefinitions
 			}
 
 			// Matches the DashStyle name without regard to case. Any name it does not know throws
-			// ArgumentException, not FormatException.
-			DashStyle dashStyle = (DashStyle) Enum.Parse(typeof (DashStyle), tokens[0], true);
+			// ArgumentException, which is reported as a FormatException.
+			DashStyle dashStyle;
+			try
+			{
+				dashStyle = (DashStyle) Enum.Parse(typeof (DashStyle), tokens[0], true);
+			}
+			catch (ArgumentException)
+			{
+				throw FormatException("The 'ps' (pen style) command was specified with an invalid dash style: '{0}'", args);
+			}
 			return new ShapePenStyleCommand(dashStyle);
 		}
 
