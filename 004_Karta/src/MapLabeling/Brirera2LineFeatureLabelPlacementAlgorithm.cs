@@ -181,10 +181,11 @@ namespace Karta.MapLabeling
 				var abbrevTable = TextAbbreviationExpert.ConstructTextAbbreviationTable(text);
 				while(abbrevTable.ApplyNextAbbreviation())
 				{
-					textWidth = TextMeasurer.MeasureTextWidth(abbrevTable.CurrentText);
-					if(textWidth <= maxTextWidth)
+					float abbreviatedWidth = TextMeasurer.MeasureTextWidth(abbrevTable.CurrentText);
+					if(abbreviatedWidth <= maxTextWidth)
 					{
 						textFits = true;
+						textWidth = abbreviatedWidth;
 				
 						// side effect - the label text shortened
 						text = abbrevTable.CurrentText;
