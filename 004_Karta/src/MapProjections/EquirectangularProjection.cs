@@ -68,13 +68,13 @@ namespace Karta.MapProjections {
 		/// </summary>
 		public override PointD2 Unproject( Point2<int> viewCoords ) {
 			return (new PointD2( ( viewCoords.X + this.zoomFactorPowered * this.centerX - this.viewWidthHalf ) / this.zoomFactorPowered,
-				( -viewCoords.Y + this.zoomFactorPowered * this.centerY - this.viewHeightHalf ) / this.zoomFactorPowered ));
+				( -viewCoords.Y + this.zoomFactorPowered * this.centerY + this.viewHeightHalf ) / this.zoomFactorPowered ));
 		}
 
 
 		public override PointD2 Unproject( IPointF2 viewCoords ) {
 			return (new PointD2( ( viewCoords.X + this.zoomFactorPowered * this.centerX - this.viewWidthHalf ) / this.zoomFactorPowered,
-				( -viewCoords.Y + this.zoomFactorPowered * this.centerY - this.viewHeightHalf ) / this.zoomFactorPowered ));
+				( -viewCoords.Y + this.zoomFactorPowered * this.centerY + this.viewHeightHalf ) / this.zoomFactorPowered ));
 		}
 
 
