@@ -199,6 +199,7 @@ this.painter = painter;
 this.touchableMapAreas = touchableMapAreas;
 this.mapRenderingSettings = mapRenderingSettings;
 this.pythonErrorsCount = 0;
+this.currentSlot = null;
 this.paintingCyclesNames.Clear();
 this.paintEventId = paintEventId;
 }
