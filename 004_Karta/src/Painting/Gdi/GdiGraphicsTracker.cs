@@ -31,9 +31,9 @@ namespace Karta.Painting.Gdi {
 				return null;
 			}
 			else {
-				// FromLTRB makes right and bottom exclusive, so a single pixel at (3,5) gives
-				// width and height zero.
-				return Rectangle.FromLTRB(minX, minY, maxX, maxY);
+				// FromLTRB makes right and bottom exclusive, so one is added to include the last
+				// drawn column and row.
+				return Rectangle.FromLTRB(minX, minY, maxX + 1, maxY + 1);
 			}
 		}
 	}
