@@ -72,10 +72,10 @@ namespace Karta.Painting.Svg
                 {
                     // The smaller ratio brings the longer side down to the limit. For 32690 by
                     // 8000 the ratios are 0.5 and about 2.04, so the scale becomes 0.5. It
-                    // replaces the scale and is not multiplied by it.
+                    // multiplies the current scale.
                     double renderingWidthRatio = IllustratorMaximumArtboardSizeInPixels / renderingWidth;
                     double renderingHeightRatio = IllustratorMaximumArtboardSizeInPixels / renderingHeight;
-                    Settings.RenderingScale = (float)Math.Min(renderingWidthRatio, renderingHeightRatio);
+                    Settings.RenderingScale = (float)(Settings.RenderingScale * Math.Min(renderingWidthRatio, renderingHeightRatio));
                 }
             }
         }
