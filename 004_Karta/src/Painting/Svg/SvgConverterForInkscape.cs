@@ -967,7 +967,7 @@ namespace Karta.Painting.Svg
 				// Only the RGB part of the pen color is tested, so a black pen with any alpha
 				// still gets an explicit black stroke written here; other pen colors are left to
 				// the group style.
-				if ((this.currentStyle.Get<int>("pen-color", 0) & 0xFFFFFF) == 0)
+				if (this.currentStyle != null && (this.currentStyle.Get<int>("pen-color", 0) & 0xFFFFFF) == 0)
 				{
 					element.Style.SetProperty("stroke", SvgDocumentBuilder.ToHtmlColor(0));
 				}
