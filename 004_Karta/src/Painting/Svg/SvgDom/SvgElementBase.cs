@@ -54,6 +54,7 @@ namespace Karta.Painting.Svg.SvgDom
 			svgClone.owner = owner;
 			if (viewport != null)
 				svgClone.viewport = (ISvgRectElement)viewport.CloneDeep();
+			svgClone.ClipPath = ClipPath;
 		}
 	}
 }
