@@ -157,10 +157,9 @@ namespace Karta.RenderingRules
                 this.specificationTarget = target;
             }
 
-            // The switch reads the target as passed, not the derived specificationTarget, so a
-            // subquery with a null target always takes the null branch even when a target was
-            // derived.
-            switch (target)
+            // The switch reads the derived specificationTarget, so a subquery with a null target
+            // takes the null branch only when no target could be derived.
+            switch (this.specificationTarget)
             {
                 case TargetNode:
                     FilterByNodes(condition, context); // because nodes are filtered first
