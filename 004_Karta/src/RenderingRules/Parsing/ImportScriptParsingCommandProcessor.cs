@@ -14,7 +14,8 @@ namespace Karta.RenderingRules.Parsing
 
         public bool ProcessImmediate(Token nameToken, Token valueToken)
         {
-            AssertValueIsSpecified(nameToken, valueToken, "Missing script file name");
+            if (!AssertValueIsSpecified(nameToken, valueToken, "Missing script file name"))
+                return false;
             string scriptFileName = (string)valueToken.Value;
             // The loader reports its own errors and returns null on failure; then nothing is
             // imported.
