@@ -77,6 +77,8 @@ namespace Karta.RenderingRules.Parsing {
                     case RenderingRulesTextScanner.TokenName:
                         ParseName(tokens);
                         parsedLastToken = false;
+                        if (!hasCurrentToken)
+                            return;
                         break;
 
                     case RenderingRulesTextScanner.TokenComment:
@@ -92,7 +94,8 @@ namespace Karta.RenderingRules.Parsing {
             Token valueToken = null;
             // A name followed by something other than a value, such as a newline, gets a null
             // value. The token it looked at is handled next.
-            if (tokens.MoveNext() && tokens.Current.Kind == RenderingRulesTextScanner.TokenValue)
+            hasCurrentToken = tokens.MoveNext();
+            if (hasCurrentToken && tokens.Current.Kind == RenderingRulesTextScanner.TokenValue)
                 valueToken = tokens.Current;
             parsingStateMachine.Process(nameToken, valueToken, indentation);
         }
@@ -102,6 +105,7 @@ namespace Karta.RenderingRules.Parsing {
         private RenderingRulesParsingStateMachine parsingStateMachine;
         private readonly IRenderingPropertiesRegistry propertiesRegistry;
         private int indentation;
+        private bool hasCurrentToken;
         private string rulesBaseDirectory;
 
         #endregion
