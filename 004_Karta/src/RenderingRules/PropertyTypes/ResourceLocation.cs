@@ -44,8 +44,12 @@ namespace Karta.RenderingRules.PropertyTypes
 			{
 				return false;
 			}
-			// A non-ResourceLocation argument makes this cast throw InvalidCastException.
-			ResourceLocation other = (ResourceLocation)obj;
+			// A non-ResourceLocation argument is never equal.
+			ResourceLocation other = obj as ResourceLocation;
+			if (other == null)
+			{
+				return false;
+			}
 			return object.Equals(location, other.location);
 		}
 
