@@ -62,9 +62,10 @@ namespace Karta.RenderingRules
             set
             {
                 processedFeatureReference = value;
-                // A new reference throws away any filtered feature. featureLoaded is not reset
-                // here, so a context that has already loaded does not fetch again.
+                // A new reference throws away any filtered feature. featureLoaded is reset
+                // here, so the new feature is looked up on the next filter or fetch.
                 processedFeature = null;
+                featureLoaded = false;
             }
         }
 
