@@ -121,14 +121,16 @@ namespace Karta.RenderingRules.Templating
 				var str = element.GetTagValue("layer");
 				try
 				{
-					// OverflowException is not caught, so a value beyond the int range will
-					// propagate.
+					// A value beyond the int range falls back to layer 0.
 					symbolLayer = int.Parse(str, CultureInfo.InvariantCulture);
 				}
 				catch (ArgumentNullException)
 				{
 				}
 				catch (FormatException)
+				{
+				}
+				catch (OverflowException)
 				{
 				}
 			}
