@@ -45,7 +45,7 @@ namespace Karta.Scripting.Parameters
 		/// </summary>
 		public void SetValue(object value)
 		{
-			currentValue = (MapControlling.MousePosition)value;
+			currentValue = (MapControlling.MousePosition?)value;
 			RaiseUpdatedEvent(currentValue, EventArgs.Empty);
 		}
 
