@@ -52,9 +52,10 @@ namespace Karta.Services.Tiling.MBTiles
 
 		public void EndSession()
 		{
-			// The session field is not cleared here, so a later BeginSession on this instance
-			// still throws.
+			// The session field is cleared here, so a later BeginSession on this instance
+			// can open a new session.
 			mbTilesFileSession.Dispose();
+			mbTilesFileSession = null;
 		}
 
 		private static bool MultipleTilesGeneratedAtTheSameTime(int tilesHorizontal, int tilesVertical)
