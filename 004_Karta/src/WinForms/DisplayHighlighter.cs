@@ -69,7 +69,9 @@ namespace Karta.WinForms
 				{
 					// Restored newest first for the same reason as handles: overlapping strips
 					// must unwind in the opposite order to the one they were saved in.
-					this.selectionLines[selectionLines.Count - i - 1].Clear(graphics);
+					GdiReversibleLine line = this.selectionLines[selectionLines.Count - i - 1];
+					line.Clear(graphics);
+					line.Dispose();
 				}
 			}
 			this.selectionLines.Clear();
