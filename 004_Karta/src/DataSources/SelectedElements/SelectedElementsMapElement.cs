@@ -39,7 +39,7 @@ namespace Karta.DataSources.SelectedElements
 
                 IPointD2List projectedMapElementEdges = mapElement.ListElementEdges(context.MapProjection);
 
-                context.MapProjection.Project(projectedMapElementEdges).ForEachPoint(
+                context.MapProjection.GetProjectionForSrid(4326).Project(projectedMapElementEdges).ForEachPoint(
                     delegate(float x, float y)
                     {
                         // A 9x9 square starting 4 pixels to the left and above, which centres it
