@@ -66,7 +66,7 @@ namespace Valtenor.Geometry {
         public bool IsClosed {
             // Closed means the first and last points are almost equal, within
             // MathExt.AlmostEquals.
-            get { return MathExt.AlmostEquals( GetX( 0 ), GetX( pointsCount - 1 ) ) && MathExt.AlmostEquals( GetY( 0 ), GetY( pointsCount - 1 ) ); }
+            get { return pointsCount > 0 && MathExt.AlmostEquals( GetX( 0 ), GetX( pointsCount - 1 ) ) && MathExt.AlmostEquals( GetY( 0 ), GetY( pointsCount - 1 ) ); }
         }
 
         /// <summary>

@@ -64,9 +64,10 @@ namespace Valtenor.Geometry
 		/// </summary>
 		public bool IsClosed
 		{
-			// On an empty list GetX(0) indexes past the end and the list indexer throws. A single
-			// point is compared with itself and reports closed.
-			get { return MathExt.AlmostEquals(GetX(0), GetX(pointsCount - 1)) &&
+			// An empty list reports not closed. A single point is compared with itself and reports
+			// closed.
+			get { return pointsCount > 0 &&
+						 MathExt.AlmostEquals(GetX(0), GetX(pointsCount - 1)) &&
 						 MathExt.AlmostEquals(GetY(0), GetY(pointsCount - 1)); }
 		}
 
