@@ -56,7 +56,7 @@ namespace Valtenor.Geometry
 
 		public override bool Equals(object obj)
 		{
-			if (obj == null)
+			if (!(obj is Point2<T>))
 				return false;
 			Point2<T> lEntity = (Point2<T>) obj;
 			return (x.Equals(lEntity.x) && y.Equals(lEntity.y));

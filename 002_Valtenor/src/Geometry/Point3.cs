@@ -78,7 +78,7 @@ namespace Valtenor.Geometry
 
 		public override bool Equals(object obj)
 		{
-			if (obj == null)
+			if (!(obj is Point3<T>))
 				return false;
 			Point3<T> lEntity = (Point3<T>)obj;
 			return (x.Equals(lEntity.x) && y.Equals(lEntity.y) && z.Equals(lEntity.z));

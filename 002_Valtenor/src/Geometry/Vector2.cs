@@ -120,7 +120,9 @@ namespace Valtenor.Geometry
 		{
 			if (obj == null)
 				return false;
-			IPointF2 objectAsIPointF2 = (IPointF2) obj;
+			IPointF2 objectAsIPointF2 = obj as IPointF2;
+			if (objectAsIPointF2 == null)
+				return false;
 			return x.Equals(objectAsIPointF2.X) && y.Equals(objectAsIPointF2.Y);
 		}
 
