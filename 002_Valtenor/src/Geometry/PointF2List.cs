@@ -207,7 +207,7 @@ namespace Valtenor.Geometry
 		{
 			// Round-trip "R" format with the invariant culture keeps the text independent of the
 			// current culture's decimal separator. All stored coordinates are written.
-			return coords.Concat(c => c.ToString("R", CultureInfo.InvariantCulture), "f, ");
+			return coords.Concat(c => c.ToString("R", CultureInfo.InvariantCulture), ", ");
 		}
 
 		/// <summary>
