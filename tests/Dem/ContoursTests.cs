@@ -18,9 +18,10 @@ namespace Tests.Dem
     public class ContoursTests
     {
         /// <summary>
-        /// Contours every 20 m of a 7 x 7 hill: 110 in the middle, then rings of 90, 70 and 50.
+        /// Contours every 20 m of a 7 x 7 hill: 110 in the middle, then rings of 90, 70 and 50; the
+        /// given column has no data.
         /// </summary>
-        private static IContoursSet IsopleteHill()
+        private static IContoursSet IsopleteHill(int noDataColumn = -1)
         {
             var dem = new GenericInt16Raster(7, 7, new PointD2(0, 0), 1, 1, short.MinValue) { Srid = 4326 };
             dem.Initialize();
@@ -29,7 +30,7 @@ namespace Tests.Dem
                 for (int x = 0; x < 7; x++)
                 {
                     int ring = System.Math.Max(System.Math.Abs(x - 3), System.Math.Abs(y - 3));
-                    dem.SetCellValue(x, y, (short?)(short)(110 - 20 * ring));
+                    dem.SetCellValue(x, y, x == noDataColumn ? null : (short?)(short)(110 - 20 * ring));
                 }
             }
 
@@ -58,6 +59,16 @@ namespace Tests.Dem
 
                 previous = line.Bounds;
             }
+        }
+
+        [Fact]
+        public void ContourBesideANoDataColumnRunsUpToTheLastColumnWithData()
+        {
+            // With the hill's last column missing, the 60 m ring is cut open there, and its ends lie
+            // on the 50-70 m edges of the column before it (x = 5).
+            IContourLine line = IsopleteHill(6).GetContoursForElevation(60).EnumerateLines().Single();
+            Assert.False(line.IsClosed);
+            Assert.Equal(5, line.Bounds.MaxX);
         }
 
         [Fact]

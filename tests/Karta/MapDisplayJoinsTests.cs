@@ -113,6 +113,13 @@ namespace Tests.Karta
                     PrintingBoundsMouseTests.Mouse(display, "Up", MouseButtons.Left, x, y);
                     Assert.IsType<GpxTrackMapElement>(listener.Selected);
 
+                    // A drag in selection mode pans at high speed, and the release goes back to full quality.
+                    PrintingBoundsMouseTests.Mouse(display, "Down", MouseButtons.Left, x, y);
+                    PrintingBoundsMouseTests.Mouse(display, "Move", MouseButtons.Left, x + 30, y);
+                    Assert.True((controller.CurrentMapRenderingSettings.Options & MapRenderingOptions.HighSpeed) != 0);
+                    PrintingBoundsMouseTests.Mouse(display, "Up", MouseButtons.Left, x + 30, y);
+                    Assert.Equal(MapRenderingOptions.Interactive | MapRenderingOptions.Selection, controller.CurrentMapRenderingSettings.Options);
+
                     display.OnTouchScreenKeyPress(new KeyPressEventArgs(MapDisplayController.KeyCharNormalMode));
                     Assert.Equal(Cursors.Arrow, display.Cursor);
                     Assert.Equal(MapRenderingOptions.Interactive, controller.CurrentMapRenderingSettings.Options);

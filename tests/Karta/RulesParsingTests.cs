@@ -1,3 +1,4 @@
+using System.Linq;
 using Karta.MapElements.ShapeDefinitions;
 using Karta.MapLabeling.Formatting.LabelFunctions;
 using Karta.RenderingRules;
@@ -54,6 +55,17 @@ namespace Tests.Karta
             Assert.Equal(ParsingEventSeverity.Error, error.Severity);
             Assert.Contains(expectedMessagePart, error.ErrorMessage);
             Assert.Equal(3, error.Line); // lines count from 0
+        }
+
+        [Theory]
+        [InlineData("features", null)]
+        [InlineData("import-script\n", "Missing script file name")]
+        public void TextEndingInABareNameIsParsedToItsEnd(string rulesText, string expectedError)
+        {
+            var parsing = System.Threading.Tasks.Task.Run(() => Parse(rulesText));
+            Assert.True(parsing.Wait(10000), "the parse did not end");
+
+            Assert.Equal(expectedError, parsing.Result.Events.Select(e => e.ErrorMessage).SingleOrDefault());
         }
     }
 }

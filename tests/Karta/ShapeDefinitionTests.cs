@@ -47,6 +47,12 @@ namespace Tests.Karta
             // before anything was drawn is reported by the verification.
             Assert.Equal(3, context.Errors.Count());
             Assert.Equal(3, parser.Value.Commands.Count);
+
+            // An unknown dash style is reported like any other bad command.
+            context = new ParsingContext();
+            Assert.False(parser.Parse("ps:wavy; m:0,0; l:5,5", context));
+            Assert.Single(context.Errors);
+            Assert.Equal(2, parser.Value.Commands.Count);
         }
     }
 }
