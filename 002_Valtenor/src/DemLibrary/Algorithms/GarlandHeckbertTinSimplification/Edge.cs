@@ -115,7 +115,7 @@ namespace Valtenor.DemLibrary.Algorithms.GarlandHeckbertTinSimplification
             return lface;
         }
 
-        public void set_Lface(Triangle t)
+        public void SetLface(Triangle t)
         {
             lface = t;
         }

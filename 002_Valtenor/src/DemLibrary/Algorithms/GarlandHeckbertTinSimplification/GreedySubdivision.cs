@@ -14,7 +14,7 @@ namespace Valtenor.DemLibrary.Algorithms.GarlandHeckbertTinSimplification
     /// </summary>
     public class GreedySubdivision : Subdivision
     {
-        private const int NotInHeap = -47;
+        internal const int NotInHeap = -47;
         /// <summary>
         /// Triangles whose worst error is below this are considered exact and leave the heap.
         /// </summary>

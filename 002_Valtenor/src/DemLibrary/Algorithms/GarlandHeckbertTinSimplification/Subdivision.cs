@@ -64,7 +64,7 @@ namespace Valtenor.DemLibrary.Algorithms.GarlandHeckbertTinSimplification
             {
                 throw new InvalidOperationException("WARNING: Tried to reinsert point.");
             }
-            Edge edge1 = null;
+            Edge boundaryEdge = null;
             Triangle t = e.Lface();
             // Moves this face's anchor off e, because e may be deleted below.
             t.dontAnchor(e);
@@ -76,7 +76,7 @@ namespace Valtenor.DemLibrary.Algorithms.GarlandHeckbertTinSimplification
                 // is built and is deleted afterwards.
                 if (ccwBoundary(e))
                 {
-                    edge1 = e;
+                    boundaryEdge = e;
                 }
                 else
                 {
@@ -89,37 +89,37 @@ namespace Valtenor.DemLibrary.Algorithms.GarlandHeckbertTinSimplification
                     deleteEdge(e.Onext);
                 }
             }
-            Edge ax = makeEdge(e.V1(), x.clone());
+            Edge spokeEdge = makeEdge(e.V1(), x.clone());
 
-            Edge.splice(ax, e);
-            startingEdge = ax;
+            Edge.splice(spokeEdge, e);
+            startingEdge = spokeEdge;
             // Adds one spoke per vertex of the enclosing polygon until the walk returns to the
             // first spoke.
             do
             {
-                ax = connect(e, ax.Sym);
-                e = ax.Oprev();
+                spokeEdge = connect(e, spokeEdge.Sym);
+                e = spokeEdge.Oprev();
             }
             while (e.Lnext() != startingEdge);
-            if (edge1 != null)
+            if (boundaryEdge != null)
             {
-                deleteEdge(edge1);
+                deleteEdge(boundaryEdge);
             }
-            ax = edge1 != null ? startingEdge.Rprev() : startingEdge.Sym;
+            spokeEdge = boundaryEdge != null ? startingEdge.Rprev() : startingEdge.Sym;
             // Reuses pooled triangles first and allocates new faces only once the pool is empty.
             do
             {
                 if (poolSize != 0)
                 {
-                    tripool[--poolSize].reshape(ax);
+                    tripool[--poolSize].reshape(spokeEdge);
                 }
                 else
                 {
-                    makeFace(ax);
+                    makeFace(spokeEdge);
                 }
-                ax = ax.Onext;
+                spokeEdge = spokeEdge.Onext;
             }
-            while (ax != startingEdge.Sym);
+            while (spokeEdge != startingEdge.Sym);
             return startingEdge;
         }
 
@@ -129,37 +129,37 @@ namespace Valtenor.DemLibrary.Algorithms.GarlandHeckbertTinSimplification
         /// </summary>
         public void optimize(Vec2 x, Edge s)
         {
-            Edge edge1 = s;
-            Edge ax = s;
+            Edge firstSpoke = s;
+            Edge spoke = s;
             while (true)
             {
-                Edge lnext1 = ax.Lnext();
-                if (isInterior(lnext1) && shouldSwap(x, lnext1))
+                Edge oppositeEdge = spoke.Lnext();
+                if (isInterior(oppositeEdge) && shouldSwap(x, oppositeEdge))
                 {
-                    swap(lnext1);
+                    swap(oppositeEdge);
                 }
                 else
                 {
-                    ax = ax.Onext;
-                    if (ax == edge1)
+                    spoke = spoke.Onext;
+                    if (spoke == firstSpoke)
                     {
                         break;
                     }
                 }
             }
             // Second pass: notifies every face around x once flipping has finished.
-            Edge edge2 = s;
+            Edge faceSpoke = s;
             do
             {
-                Edge lnext2 = edge2.Lnext();
-                Triangle t = lnext2.Lface();
+                Edge faceEdge = faceSpoke.Lnext();
+                Triangle t = faceEdge.Lface();
                 if (t != null)
                 {
                     t.update(this);
                 }
-                edge2 = edge2.Onext;
+                faceSpoke = faceSpoke.Onext;
             }
-            while (edge2 != edge1);
+            while (faceSpoke != firstSpoke);
         }
 
         public Edge locate(Vec2 x)
@@ -174,51 +174,51 @@ namespace Valtenor.DemLibrary.Algorithms.GarlandHeckbertTinSimplification
         public Edge locate(Vec2 x, Edge start)
         {
             Edge edge = start;
-            float num1 = Helper.triArea(x, edge.V2(), edge.V1());
-            if ((double)num1 > 0.0)
+            float area = Helper.triArea(x, edge.V2(), edge.V1());
+            if (area > 0)
             {
-                num1 = -num1;
+                area = -area;
                 edge = edge.Sym;
             }
             while (true)
             {
-                Edge onext1 = edge.Onext;
-                Edge dprev1 = edge.Dprev();
-                float num2 = Helper.triArea(x, onext1.V2(), onext1.V1());
-                float num3 = Helper.triArea(x, dprev1.V2(), dprev1.V1());
-                if ((double)num3 > 0.0)
+                Edge onext = edge.Onext;
+                Edge dprev = edge.Dprev();
+                float onextArea = Helper.triArea(x, onext.V2(), onext.V1());
+                float dprevArea = Helper.triArea(x, dprev.V2(), dprev.V1());
+                if (dprevArea > 0)
                 {
-                    if ((double)num2 > 0.0 || MathExt.IsZero(num2) && MathExt.IsZero(num1))
+                    if (onextArea > 0 || MathExt.IsZero(onextArea) && MathExt.IsZero(area))
                     {
                         this.startingEdge = edge;
                         return edge;
                     }
-                    num1 = num2;
-                    edge = onext1;
+                    area = onextArea;
+                    edge = onext;
                 }
-                else if ((double)num2 > 0.0)
+                else if (onextArea > 0)
                 {
-                    if (MathExt.IsZero(num3) && MathExt.IsZero(num1))
+                    if (MathExt.IsZero(dprevArea) && MathExt.IsZero(area))
                     {
                         this.startingEdge = edge;
                         return edge;
                     }
-                    num1 = num3;
-                    edge = dprev1;
+                    area = dprevArea;
+                    edge = dprev;
                 }
-                else if (MathExt.IsZero(num1) && !Helper.leftOf(onext1.V2(), edge))
+                else if (MathExt.IsZero(area) && !Helper.leftOf(onext.V2(), edge))
                 {
                     edge = edge.Sym;
                 }
                 else if ((Helper.random() & 1) != 0)
                 {
-                    num1 = num2;
-                    edge = onext1;
+                    area = onextArea;
+                    edge = onext;
                 }
                 else
                 {
-                    num1 = num3;
-                    edge = dprev1;
+                    area = dprevArea;
+                    edge = dprev;
                 }
             }
         }
@@ -242,31 +242,31 @@ namespace Valtenor.DemLibrary.Algorithms.GarlandHeckbertTinSimplification
         /// </summary>
         protected void initMesh(Vec2 A, Vec2 B, Vec2 C, Vec2 D)
         {
-            Vec2 v2_1 = A.clone();
-            Vec2 v2_2 = B.clone();
-            Vec2 v2_3 = C.clone();
-            Vec2 v2_4 = D.clone();
-            Edge ax_1 = this.makeEdge();
-            ax_1.EndPoints(v2_1, v2_2);
-            Edge ax_2 = this.makeEdge();
-            Edge.splice(ax_1.Sym, ax_2);
-            ax_2.EndPoints(v2_2, v2_3);
-            Edge ax_3 = this.makeEdge();
-            Edge.splice(ax_2.Sym, ax_3);
-            ax_3.EndPoints(v2_3, v2_4);
-            Edge ax_4 = this.makeEdge();
-            Edge.splice(ax_3.Sym, ax_4);
-            ax_4.EndPoints(v2_4, v2_1);
-            Edge.splice(ax_4.Sym, ax_1);
-            Edge ax_5 = this.makeEdge();
-            Edge.splice(ax_4.Sym, ax_5);
-            Edge.splice(ax_2.Sym, ax_5.Sym);
-            ax_5.EndPoints(v2_1, v2_3);
-            this.startingEdge = ax_1;
+            Vec2 a = A.clone();
+            Vec2 b = B.clone();
+            Vec2 c = C.clone();
+            Vec2 d = D.clone();
+            Edge ab = this.makeEdge();
+            ab.EndPoints(a, b);
+            Edge bc = this.makeEdge();
+            Edge.splice(ab.Sym, bc);
+            bc.EndPoints(b, c);
+            Edge cd = this.makeEdge();
+            Edge.splice(bc.Sym, cd);
+            cd.EndPoints(c, d);
+            Edge da = this.makeEdge();
+            Edge.splice(cd.Sym, da);
+            da.EndPoints(d, a);
+            Edge.splice(da.Sym, ab);
+            Edge diagonal = this.makeEdge();
+            Edge.splice(da.Sym, diagonal);
+            Edge.splice(bc.Sym, diagonal.Sym);
+            diagonal.EndPoints(a, c);
+            this.startingEdge = ab;
             // Cleared before makeFace, which prepends each new face to this list.
             this.firstFace = null;
-            this.makeFace(ax_1.Sym).update(this);
-            this.makeFace(ax_3.Sym).update(this);
+            this.makeFace(ab.Sym).update(this);
+            this.makeFace(cd.Sym).update(this);
         }
 
         protected Subdivision()
@@ -348,17 +348,17 @@ namespace Valtenor.DemLibrary.Algorithms.GarlandHeckbertTinSimplification
             // endpoint than the edge is long cannot lie between the endpoints.
             float length1 = (x - e.V1()).length;
             float length2 = (x - e.V2()).length;
-            if (length1 < 1E-06f || length2 < 1E-06f)
+            if (length1 < Constants.EPS || length2 < Constants.EPS)
             {
                 return true;
             }
-            float num1 = (e.V1() - e.V2()).length;
-            if (length1 > num1 || length2 > num1)
+            float edgeLength = (e.V1() - e.V2()).length;
+            if (length1 > edgeLength || length2 > edgeLength)
             {
                 return false;
             }
             Line line = new Line(e.V1(), e.V2());
-            return Math.Abs(line.eval(x)) < 1E-06f;
+            return Math.Abs(line.eval(x)) < Constants.EPS;
         }
     }
 }

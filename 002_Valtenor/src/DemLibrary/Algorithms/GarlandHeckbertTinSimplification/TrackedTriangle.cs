@@ -12,7 +12,7 @@ namespace Valtenor.DemLibrary.Algorithms.GarlandHeckbertTinSimplification
     }
 
     public TrackedTriangle(Edge e)
-      : base(e, -47)
+      : base(e, GreedySubdivision.NotInHeap)
     {
     }
 
@@ -27,7 +27,7 @@ namespace Valtenor.DemLibrary.Algorithms.GarlandHeckbertTinSimplification
     private int sx;
     private int sy;
 
-    public void setCandidate(int x, int y, float wtf)
+    public void setCandidate(int x, int y, float importance)
     {
       this.sx = x;
       this.sy = y;

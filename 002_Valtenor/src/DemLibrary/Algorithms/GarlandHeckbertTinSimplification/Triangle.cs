@@ -70,9 +70,9 @@ namespace Valtenor.DemLibrary.Algorithms.GarlandHeckbertTinSimplification
         public void reshape(Edge e)
         {
             this.anchor = e;
-            e.set_Lface(this);
-            e.Lnext().set_Lface(this);
-            e.Lprev().set_Lface(this);
+            e.SetLface(this);
+            e.Lnext().SetLface(this);
+            e.Lprev().SetLface(this);
         }
 
         /// <summary>
