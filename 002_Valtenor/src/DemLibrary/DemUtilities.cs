@@ -81,8 +81,8 @@ namespace Valtenor.DemLibrary
 
             // Absolute values keep the gradient signs independent of raster orientation. A
             // negative CellHeight is handled later on the aspect.
-            var cellSde = new PointD2(System.Math.Abs(dem.CellWidth), System.Math.Abs(dem.CellHeight));
-            IPointD2 cellSizeInMeters = srs.ConvertToMeters(new PointD2(x, y), cellSde);
+            var cellSize = new PointD2(System.Math.Abs(dem.CellWidth), System.Math.Abs(dem.CellHeight));
+            IPointD2 cellSizeInMeters = srs.ConvertToMeters(new PointD2(x, y), cellSize);
 
             double cellWidthInMeters = cellSizeInMeters.X;
             double cellHeightInMeters = cellSizeInMeters.Y;
@@ -105,8 +105,8 @@ namespace Valtenor.DemLibrary
                 return false;
             }
 
-            double demp = Math.Sqrt(dx * dx + dy * dy);
-            slope = Math.Atan(demp); // slope
+            double gradient = Math.Sqrt(dx * dx + dy * dy);
+            slope = Math.Atan(gradient); // slope
             aspect = Math.Atan2(dy, dx); // aspect
 
             // Mirrors the aspect for rasters whose rows run the other way.
@@ -189,44 +189,32 @@ namespace Valtenor.DemLibrary
             // missing, the row is null.
             if (ccs[0] == null)
             {
-                e1 = ccs[1] ?? (double?)null;
+                e1 = ccs[1];
             }
             else if (ccs[1] == null)
             {
-                e1 = ccs[0] ?? (double?)null;
+                e1 = ccs[0];
             }
             else
             {
                 // Cells 100 and 120 with x = x1 + 0.25 give 100 + 0.25*20 = 105.
                 double a = x - x1; // horizontal factor
-                
-                int? e1Tmp = ccs[1];
-                int? e1Tmp2 = ccs[0];
-                double? e1Tmp3 = e1Tmp - e1Tmp2;
-
-                double? e1Tmp4 = e1Tmp3 == null ? (double?)null : a * e1Tmp3.Value;
-                e1 = e1Tmp4 == null ? null : e1Tmp4 + ccs[0];
+                e1 = a * (ccs[1].Value - ccs[0].Value) + ccs[0].Value;
             }
 
             double? e2;
             if (ccs[2] == null)
             {
-                e2 = ccs[3] ?? (double?)null;
+                e2 = ccs[3];
             }
             else if (ccs[3] == null)
             {
-                e2 = ccs[2] ?? (double?)null;
+                e2 = ccs[2];
             }
             else
             {
                 double a = x - x1; // horizontal factor
-
-                int? e2Tmp = ccs[3];
-                int? e2Tmp2 = ccs[2];
-
-                double? e2Tmp3 = e2Tmp - e2Tmp2;
-                var e2Tmp4 = e2Tmp3 == null ? (double?)null : a * e2Tmp3.Value;
-                e2 = e2Tmp4 == null ? null : e2Tmp4 + ccs[2];
+                e2 = a * (ccs[3].Value - ccs[2].Value) + ccs[2].Value;
             }
 
             // With one row missing, the other row is returned without vertical blending.
@@ -240,12 +228,9 @@ namespace Valtenor.DemLibrary
                 return e1;
             }
 
-            double e = e2 ?? 0;
             // Rows 105 and 125 with y = y1 + 0.5 give 105 + 0.5*20 = 115.
             double b = y - y1; // vertical factor
-            var eTmp1 =  e - e1;
-            var eTmp2 = eTmp1 == null ? null : eTmp1 * b;
-            return eTmp2 == null ? null : eTmp2 + e1;
+            return (e2.Value - e1.Value) * b + e1.Value;
         }
     }
 }

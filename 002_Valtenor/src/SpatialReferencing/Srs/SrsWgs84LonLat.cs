@@ -80,10 +80,10 @@ namespace Valtenor.SpatialReferencing.Srs
 			// 
 
 			double cos = Math.Cos(GeometryUtils.Deg2Rad(location.Y));
-			double xxx = 111194.92664455873d * offset.Y;
+			double metersNorth = 111194.92664455873d * offset.Y;
 			return new PointD2(
 				111194.92664455873d * offset.X * cos,
-				xxx);
+				metersNorth);
 		}
 
 		public override IMapProjectionSystem CreateDefaultMapProjection()
