@@ -32,7 +32,7 @@ namespace Valtenor.SpatialReferencing.Srs
         public virtual double LatTs { get { return 0; } }
         public virtual double Long0 { get { return 0; } }
         public virtual double LongC { get { return 0; } }
-        public virtual string Nagrids { get { return null; } }
+        public virtual string Nadgrids { get { return null; } }
         public virtual bool RA { get { return false; } }
         /// <summary>
         /// Not virtual, so every built-in system reports null here.

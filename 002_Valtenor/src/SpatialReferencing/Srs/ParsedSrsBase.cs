@@ -41,7 +41,7 @@ namespace Valtenor.SpatialReferencing.Srs
         public double LatTs { get; set; }
         public double Long0 { get; set; }
         public double LongC { get; set; }
-        public string Nagrids { get; set; }
+        public string Nadgrids { get; set; }
 
         /// <summary>
         /// The setter is private and this class never calls it, so RA stays false.
