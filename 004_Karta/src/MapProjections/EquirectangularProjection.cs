@@ -128,9 +128,9 @@ namespace Karta.MapProjections {
 		/// zoom 3 the factor is 8, so one map unit spans 8 logical pixels.
 		/// </summary>
 		protected override void RecalculateViewParameters() {
-			this.centerX = (Double)this.Observer.GetParameter<Double>( 0 );
-			this.centerY = (Double)this.Observer.GetParameter<Double>( 1 );
-			this.zoomFactorPowered = Math.Pow( 2, (Double)this.Observer.GetParameter<Double>( 2 ) );
+			this.centerX = this.Observer.GetParameter<Double>( ObserverParameterKeys.CenterX );
+			this.centerY = this.Observer.GetParameter<Double>( ObserverParameterKeys.CenterY );
+			this.zoomFactorPowered = Math.Pow( 2, this.Observer.GetParameter<Double>( ObserverParameterKeys.Zoom ) );
 			this.viewWidthHalf = this.Viewport.LogicalWidth / 2f;
 			this.viewHeightHalf = this.Viewport.LogicalHeight / 2f;
 		} // RecalculateViewParameters

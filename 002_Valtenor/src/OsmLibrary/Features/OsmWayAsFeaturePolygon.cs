@@ -17,7 +17,7 @@ namespace Valtenor.OsmLibrary.Features
             {
                 // The radius is in metres, so the area is in square metres. Abs keeps the result
                 // non-negative whatever the order of the points.
-                return System.Math.Abs(GeometryUtils.SphericalPolygonArea(6371000.0, Points));
+                return System.Math.Abs(GeometryUtils.SphericalPolygonArea(GeometryUtils.EarthMeanRadius, Points));
             }
         }
 

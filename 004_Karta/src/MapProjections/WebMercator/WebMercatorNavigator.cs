@@ -150,9 +150,9 @@ namespace Karta.MapProjections.WebMercator {
 
 			Double relMinY = Math.Log( Math.Tan( Math.PI * ( 0.25 + projectedCenterY / 360.0 ) ) );
 			Double relMaxY = Math.Log( Math.Tan( Math.PI * ( 0.25 + mapArea.MaxY / 360.0 ) ) );
-			// 40.7436654315252 is 256 / (2π). The fit is computed from half the view height
+			// LatitudeConstant is 256 / (2π). The fit is computed from half the view height
 			// against the span from the center to MaxY.
-			Double pixelPerRad = this.Viewport.LogicalHeight / 2.0 / ( 40.7436654315252 * ( relMaxY - relMinY ) );
+			Double pixelPerRad = this.Viewport.LogicalHeight / 2.0 / ( WebMercatorProjection.LatitudeConstant * ( relMaxY - relMinY ) );
 			Double degreesPerPixel = 360.0 / ( pixelPerRad * 256.0 );
 
 			// The tighter of the two axes sets the zoom. Both are expressed in degrees per pixel,

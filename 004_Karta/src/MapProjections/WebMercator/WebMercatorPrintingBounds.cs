@@ -43,9 +43,9 @@ namespace Karta.MapProjections.WebMercator {
 
 		public Bounds2 ViewRectangle {
 			get {
-				var tmp1 = projection.Project(mapBounds.MinPoint);
-				var tmp2 = projection.Project(mapBounds.MaxPoint);
-				return new Bounds2(tmp1, tmp2);
+				var viewMin = projection.Project(mapBounds.MinPoint);
+				var viewMax = projection.Project(mapBounds.MaxPoint);
+				return new Bounds2(viewMin, viewMax);
 			}
 		}
 
@@ -386,7 +386,7 @@ namespace Karta.MapProjections.WebMercator {
 			mapScale = printingNavigator.GetMapScale(HardcodedResolution);
 			// The center is read from the first two observer parameters of the printing
 			// projection.
-			lastMapCenter = new PointD2(printingProjection.Observer.GetParameter<double>(0), printingProjection.Observer.GetParameter<double>(1));
+			lastMapCenter = new PointD2(printingProjection.Observer.GetParameter<double>(WebMercatorProjectionParameters.CenterCoordX), printingProjection.Observer.GetParameter<double>(WebMercatorProjectionParameters.CenterCoordY));
 		}
 
 		const double HardcodedResolution = 100;
