@@ -42,8 +42,8 @@ namespace Deska.FluentWindows
 
         public int Compare(object x, object y)
         {
-            var lwix = (ListViewItem) x;
-            var lwiy = (ListViewItem) y;
+            var itemX = (ListViewItem) x;
+            var itemY = (ListViewItem) y;
 
             object ox;
             object oy;
@@ -52,15 +52,15 @@ namespace Deska.FluentWindows
             // KeyValuePair stored in the item's Tag, so every item's Tag must be of that type.
             if (sortingColumn > 0)
             {
-                var lwsix = lwix.SubItems[sortingColumn];
-                var lwsiy = lwiy.SubItems[sortingColumn];
-                ox = lwsix.Tag;
-                oy = lwsiy.Tag;
+                var subItemX = itemX.SubItems[sortingColumn];
+                var subItemY = itemY.SubItems[sortingColumn];
+                ox = subItemX.Tag;
+                oy = subItemY.Tag;
             }
             else
             {
-                ox = ((KeyValuePair<TElement, object>) lwix.Tag).Value;
-                oy = ((KeyValuePair<TElement, object>) lwiy.Tag).Value;
+                ox = ((KeyValuePair<TElement, object>) itemX.Tag).Value;
+                oy = ((KeyValuePair<TElement, object>) itemY.Tag).Value;
             }
 
             // Comparer.Default needs both values to be comparable to each other; mixed types

@@ -481,16 +481,16 @@ namespace Karta.MapElements
 					break;
 					
 				case ShapeType.Triangle:
-					ShapeLineToCommand sdc1 = new ShapeLineToCommand();
+					ShapeLineToCommand triangleLines = new ShapeLineToCommand();
 					// Unit triangle with vertices on a radius-1 circle (0.87 approximates the sine
 					// of 60 degrees); it is then scaled by half the width and height.
-					sdc1.AddPoint(0, 1);
-					sdc1.AddPoint(0.87f, -0.5f);
-					sdc1.AddPoint(-0.87f, -0.5f);
+					triangleLines.AddPoint(0, 1);
+					triangleLines.AddPoint(0.87f, -0.5f);
+					triangleLines.AddPoint(-0.87f, -0.5f);
 
-					CloseShapeCommand sdc2 = new CloseShapeCommand();
+					CloseShapeCommand closeCommand = new CloseShapeCommand();
 
-					shape = new CustomShape(width / 2, height / 2, new IShapeDefinitionCommand[] { sdc1, sdc2 });
+					shape = new CustomShape(width / 2, height / 2, new IShapeDefinitionCommand[] { triangleLines, closeCommand });
  					break;
 
 				case ShapeType.Diamond:

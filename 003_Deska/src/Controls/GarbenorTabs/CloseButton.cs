@@ -28,12 +28,12 @@ namespace Deska.Controls.GarbenorTabs
 			TabStop = false;
 			UseCompatibleTextRendering = true;
 
-			var img = (Image)texoFactory.GetImageResource(theme.TabCloseButtonDefaultImageResource, true);
-			var img2 = (Image)texoFactory.GetImageResource(theme.TabCloseButtonHoverImageResource, true);
+			var defaultImage = (Image)texoFactory.GetImageResource(theme.TabCloseButtonDefaultImageResource, true);
+			var hoverImage = (Image)texoFactory.GetImageResource(theme.TabCloseButtonHoverImageResource, true);
 			// Order matters: index 0 is the default image and index 1 the hover image, as
 			// OnMouseEnter and OnMouseLeave expect.
-			images.Images.Add(img);
-			images.Images.Add(img2);
+			images.Images.Add(defaultImage);
+			images.Images.Add(hoverImage);
 			ImageList = images;
 			ImageIndex = 0;
 
@@ -57,7 +57,7 @@ namespace Deska.Controls.GarbenorTabs
 			get
 			{
 				CreateParams cp = base.CreateParams;
-				cp.ExStyle |= (int)0x20; // WS_EX_TRANSPARENT: Don't erase the background.
+				cp.ExStyle |= 0x20; // WS_EX_TRANSPARENT: Don't erase the background.
 				return cp;
 			}
 		}
