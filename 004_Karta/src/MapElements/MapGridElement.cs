@@ -200,18 +200,18 @@ namespace Karta.MapElements
 
 			var visibleBounds = ((WebMercatorProjection)context.MapProjection).VisibleBounds;
 
-			int gridThreshhold = 1;
+			int gridThreshold = 1;
 
 			// Find the threshhold granularity we will fit to
 			for (int ti = 0; ti < gridFactors.Length; ti++)
 			{
-				gridThreshhold *= gridFactors[ti];
+				gridThreshold *= gridFactors[ti];
 
 				int approximateWidthInPixels = 100;
 				// Pixels per grid step: viewport width divided by the number of steps across the
 				// visible width in seconds. For example a 1000 px view spanning 1° (3600") gives
 				// 100 px at a 360" step.
-				var widthOfThresholdInPixels = context.MapProjection.Viewport.LogicalWidth / ((visibleBounds.DeltaX * 3600.0) / gridThreshhold);
+				var widthOfThresholdInPixels = context.MapProjection.Viewport.LogicalWidth / ((visibleBounds.DeltaX * 3600.0) / gridThreshold);
 
 				// Stops at the first step at least 100 px wide; if none reaches it, the loop ends
 				// with the largest step, 60°.
@@ -221,7 +221,7 @@ namespace Karta.MapElements
 
 			// Latitude uses the step chosen from the horizontal span, so parallels and meridians
 			// share the same spacing in degrees.
-			double latitudeMinThreshold = gridThreshhold;
+			double latitudeMinThreshold = gridThreshold;
 
 
 			this.textMeasurer.SetTypeface(this.latitudeStyle);
@@ -266,9 +266,9 @@ namespace Karta.MapElements
 
 			// Convert to seconds
 			int longitudeFirstCandidate =
-				(((int)(visibleBounds.MinX * 3600.0)) / ((int)gridThreshhold)) * (int)gridThreshhold;
+				(((int)(visibleBounds.MinX * 3600.0)) / gridThreshold) * gridThreshold;
 
-			for (int longitude = longitudeFirstCandidate; longitude < visibleBounds.MaxX * 3600; longitude += ((int)gridThreshhold))
+			for (int longitude = longitudeFirstCandidate; longitude < visibleBounds.MaxX * 3600; longitude += gridThreshold)
 			{
 				double longVal = (double)longitude / 3600;
 

@@ -275,17 +275,17 @@ namespace Karta.MapPainting
 					slot.CollectLabels(labelsProblem, context);
 				}
 
-			var soluion = PlaceLabelsUsingAnnealing(context, labelsProblem);
+			var solution = PlaceLabelsUsingAnnealing(context, labelsProblem);
 
 			// A null solution means no labels in this range are painted.
-			if(soluion == null)
+			if(solution == null)
 				return;
 
 			foreach (MapPaintingSlot slot in slots.EnumerateSlots())
 				if (slot.PaintingCycle >= minCycle && slot.PaintingCycle < maxCycle)
 				{
 					context.SetCurrentSlot(slot);
-					slot.PaintLabels(soluion, context);
+					slot.PaintLabels(solution, context);
 				}
 		}
 

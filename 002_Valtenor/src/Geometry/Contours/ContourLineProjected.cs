@@ -140,7 +140,7 @@ namespace Valtenor.Geometry.Contours
 				return CropClosedContour(cropBounds);
             }
 
-			return CropOpenCountour(cropBounds);
+			return CropOpenContour(cropBounds);
 		}
 
 		public float GetStraightnessForLabelPoint(int pointIndex)
@@ -299,7 +299,7 @@ namespace Valtenor.Geometry.Contours
 			return resultList;
 		}
 
-		private IList<IContourLineProjected> CropOpenCountour(Bounds2 cropBounds)
+		private IList<IContourLineProjected> CropOpenContour(Bounds2 cropBounds)
 		{
 			List<IContourLineProjected> resultList = new List<IContourLineProjected>();
 			int i = 0;

@@ -205,7 +205,7 @@ namespace Karta.Painting.DocPainting
             }
             else if (command is RectangleCommand)
             {
-                WriteRectangeCommand(command as RectangleCommand);
+                WriteRectangleCommand(command as RectangleCommand);
             }
             else if (command is ShapeCommand)
             {
@@ -302,7 +302,7 @@ namespace Karta.Painting.DocPainting
             this.writer.WriteEndElement();
         }
 
-        private void WriteRectangeCommand(RectangleCommand command)
+        private void WriteRectangleCommand(RectangleCommand command)
         {
             this.writer.WriteStartElement("rect", MapPaintDocumentNS);
             WriteOperationAttribute(command.Operation);

@@ -529,10 +529,10 @@ namespace Karta.Painting.Gdi
 					}
 
 					Valtenor.Geometry.PointF2 currentPoint = polylineWalker.CurrentPoint;
-					float drawedLength;
+					float drawnLength;
 					if (endingGlyph > currentChar)
 					{
-						drawedLength = DrawTextSubstringOnLineSegment(text, currentChar, endingGlyph - 1, glyphWidths, currentPoint, polylineWalker.CurrentAngle, lineOffset, forwardDirection, textPaintingMode);
+						drawnLength = DrawTextSubstringOnLineSegment(text, currentChar, endingGlyph - 1, glyphWidths, currentPoint, polylineWalker.CurrentAngle, lineOffset, forwardDirection, textPaintingMode);
 						// Minus one, because the outer for loop increments currentChar again.
 						currentChar = endingGlyph - 1;
 					}
@@ -556,10 +556,10 @@ namespace Karta.Painting.Gdi
 						}
 
 						float angle = polylineWalker.CurrentAngle;
-						drawedLength = DrawTextSubstringOnLineSegment(text, currentChar, currentChar, glyphWidths, currentPoint, angle, lineOffset, forwardDirection, textPaintingMode);
+						drawnLength = DrawTextSubstringOnLineSegment(text, currentChar, currentChar, glyphWidths, currentPoint, angle, lineOffset, forwardDirection, textPaintingMode);
 					}
 
-					polylineWalker.MoveBy(forwardDirection ? drawedLength : -drawedLength);
+					polylineWalker.MoveBy(forwardDirection ? drawnLength : -drawnLength);
 				}
 			}
 		}

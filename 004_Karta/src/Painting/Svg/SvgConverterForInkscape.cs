@@ -701,7 +701,7 @@ namespace Karta.Painting.Svg
 			}
 			else if (command is RectangleCommand)
 			{
-				this.ProcessRectangeCommand((RectangleCommand)command, svgContainer);
+				this.ProcessRectangleCommand((RectangleCommand)command, svgContainer);
 			}
 			else if (command is ShapeCommand)
 			{
@@ -832,7 +832,7 @@ namespace Karta.Painting.Svg
 			svgContainer.AddChildElement(svgPath);
 		}
 
-		private void ProcessRectangeCommand(RectangleCommand command, ISvgElementContainer svgContainer)
+		private void ProcessRectangleCommand(RectangleCommand command, ISvgElementContainer svgContainer)
 		{
 			SvgRectElement svgRect = new SvgRectElement();
 			svgRect.Style = new CssStyleDeclaration();
