@@ -83,11 +83,11 @@ namespace Karta.DataSources.WebMaps {
 
 			FileName = tileFileName;
 			Srid = 3857;
-			RasterWidth = RasterHeight = 256;
+			RasterWidth = RasterHeight = TilingHelper.StandardTileSize;
 			// Throws ArgumentOutOfRangeException for tile indices outside 0..2^zoom-1.
 			var bounds = TilingHelper.CalculateTileBoundsWebMercator(tileX, tileY, zoomLevel);
-			CellWidth = bounds.DeltaX / 256;
-			CellHeight = -bounds.DeltaY / 256;
+			CellWidth = bounds.DeltaX / TilingHelper.StandardTileSize;
+			CellHeight = -bounds.DeltaY / TilingHelper.StandardTileSize;
 			Origin = new PointD2(bounds.MinX + CellWidth / 2, bounds.MaxY + CellHeight / 2);
 		}
 	}

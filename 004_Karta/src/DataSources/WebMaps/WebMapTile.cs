@@ -26,11 +26,11 @@ namespace Karta.DataSources.WebMaps {
 
 			FileName = tileFileName;
 			Srid = 3857;
-			RasterWidth = RasterHeight = 256;
+			RasterWidth = RasterHeight = TilingHelper.StandardTileSize;
 			var bounds = TilingHelper.CalculateTileBoundsWebMercator(tileX, tileY, zoomLevel);
-			CellWidth = bounds.DeltaX / 256;
+			CellWidth = bounds.DeltaX / TilingHelper.StandardTileSize;
 			// Negative because rows go from north to south, so Y falls as the row index rises.
-			CellHeight = -bounds.DeltaY / 256;
+			CellHeight = -bounds.DeltaY / TilingHelper.StandardTileSize;
 			// The origin is the centre of the top-left cell: half a cell right of MinX and half a
 			// cell below MaxY.
 			Origin = new PointD2(bounds.MinX + CellWidth / 2, bounds.MaxY + CellHeight / 2);

@@ -58,7 +58,7 @@ namespace Karta.Services.Tiling
 		{
 			int savedTiles = 0;
 			// Tile edge in pixels: 256 times Resolution, e.g. Resolution 2 gives 512-pixel tiles.
-			int offset = 256 * tileGenerationSettings.Resolution;
+			int offset = TilingHelper.StandardTileSize * tileGenerationSettings.Resolution;
 
 			using (Bitmap tileBitmap = new Bitmap(offset, offset))
 			{

@@ -5,6 +5,7 @@ using Valtenor.Common.Props;
 using Valtenor.Geometry;
 using Valtenor.Imaging;
 using Valtenor.MapProjections;
+using Karta.DataSources.WebMaps;
 using Karta.MapProjections.WebMercator;
 using Karta.MapPainting;
 using Karta.Painting;
@@ -76,8 +77,8 @@ namespace Karta.Services.Tiling
 
 			// Pixel size includes the scale: 3 tiles at subpixel precision 2 and resolution 1 give
 			// 256 * 3 * 2 = 1536 pixels.
-			int imageWidth = 256 * TilesHorizontal * scale;
-			int imageHeight = 256 * TilesVertical * scale;
+			int imageWidth = TilingHelper.StandardTileSize * TilesHorizontal * scale;
+			int imageHeight = TilingHelper.StandardTileSize * TilesVertical * scale;
 
 			Bitmap gdiBitmap = new Bitmap(imageWidth, imageHeight);
 			this.bitmap = new GdiBitmap(gdiBitmap);
@@ -89,7 +90,7 @@ namespace Karta.Services.Tiling
 			
 			// The viewport keeps the unscaled size (768 for 3 tiles) and takes the scale
 			// separately, matching the painter's RenderingScale.
-			mapViewport = new Valtenor.Cartography.VirtualMapViewport(256 * TilesHorizontal, 256 * TilesVertical, scale);
+			mapViewport = new Valtenor.Cartography.VirtualMapViewport(TilingHelper.StandardTileSize * TilesHorizontal, TilingHelper.StandardTileSize * TilesVertical, scale);
 			mapProjection = map.MapProjection.CreateCopy(mapViewport);
 
 			if (mapProjection is WebMercatorProjection)

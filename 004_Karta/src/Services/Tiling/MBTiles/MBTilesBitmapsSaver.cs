@@ -3,6 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 using Valtenor.Geometry;
 using Valtenor.Imaging;
 using Valtenor.Rasters;
+using Karta.DataSources.WebMaps;
 using Karta.Painting.Gdi;
 
 namespace Karta.Services.Tiling.MBTiles
@@ -67,7 +68,7 @@ namespace Karta.Services.Tiling.MBTiles
 		{
 			int tileNumber = 0;
 			// Tile edge in pixels, scaled by resolution: Resolution 2 gives 512-pixel tiles.
-			int tileSize = 256 * tileGenerationSettings.Resolution;
+			int tileSize = TilingHelper.StandardTileSize * tileGenerationSettings.Resolution;
 			// Rows and columns beyond the last tile coordinate are skipped, so edge bitmaps
 			// produce fewer tiles.
 			for (var row = 0; row < actualTilesVertical && tileY + row <= lastTileCoords.Y; row++) {
