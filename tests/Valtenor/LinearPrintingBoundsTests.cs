@@ -36,6 +36,8 @@ namespace Tests.Valtenor
         {
             LinearPrintingBounds bounds = CreateBounds();
             bounds.SetBoundsUsingRectangularGeometryBounds(new RectangularGeometryBounds(3794, 460000, 100000, 462000, 103000));
+            // The bounds read back carry the projection's SRID, so they can be set again.
+            bounds.SetBoundsUsingRectangularGeometryBounds((RectangularGeometryBounds)bounds.GeoBounds);
 
             PrintingProjectionData printing = bounds.ConstructPrintingProjection(200, null, null, null, 1f);
             BitmapGeorefData georef = printing.Projection.ConstructBitmapGeoref(null, null);

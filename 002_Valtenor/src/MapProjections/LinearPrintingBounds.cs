@@ -54,7 +54,7 @@ namespace Valtenor.MapProjections
     }
     public IGeometryBounds GeoBounds
     {
-      get { return new RectangularGeometryBounds(4326, this.MapBounds); }
+      get { return new RectangularGeometryBounds(this.projection.CoordinateSrid, this.MapBounds); }
     }
 
     public IPointD2 MapCenter
