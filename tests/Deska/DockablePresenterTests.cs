@@ -1,3 +1,5 @@
+using System.Reflection;
+using System.Windows.Forms;
 using Deska.Mvp;
 using Deska.Texo;
 using Deska.Texo.WinForms;
@@ -38,6 +40,19 @@ namespace Tests.Deska {
             presenter.Hide();
 
             Assert.True(closed);
+        }
+
+        [Fact]
+        public void AKeyPressInTheTabStripReachesTheHandlerOnce() {
+            var factory = new WinFormsTexoFactory(null, null, null, new ThemeProvider(new Theme()), new TypeConvertersRegistry());
+            ITexoTabbedPanel tabs = factory.CreateTabbedPanel();
+            int calls = 0;
+            tabs.WhenKeyDown((sender, e) => calls++);
+            Control tabStrip = ((Control)tabs.NativeControl).Controls[1];
+
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tabStrip, new object[] { new KeyEventArgs(Keys.Delete) });
+
+            Assert.Equal(1, calls);
         }
     }
 }

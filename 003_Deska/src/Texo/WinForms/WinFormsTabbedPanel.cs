@@ -217,14 +217,12 @@ namespace Deska.Texo.WinForms
         }
 
         /// <summary>
-        /// Each call replaces the stored handler but subscribes OnKeyDown again;
-        /// OnTabFlowPanelKeyDown also forwards to OnKeyDown, so one key press can reach the handler
-        /// several times.
+        /// Each call replaces the stored handler; OnTabFlowPanelKeyDown forwards each key press to it
+        /// once.
         /// </summary>
         public void WhenKeyDown(EventHandler<KeyPressedEventArgs> handler)
         {
             this.keyDownHandler = handler;
-            this.tabFlowPanel.KeyDown += this.OnKeyDown;
         }
 
         public void WhenTabActivated(Action<object> action)
