@@ -86,6 +86,8 @@ namespace Tests.Karta
                 XDocument doc = XDocument.Load(files[0]);
                 Assert.Equal("1.4.1", doc.Root.Attribute("version").Value);
                 Assert.Equal("Z_UP", doc.Descendants(Dae + "up_axis").Single().Value);
+                Assert.Equal(new[] { "contributor", "contributor", "created", "modified", "subject", "title", "up_axis" },
+                    doc.Root.Element(Dae + "asset").Elements().Select(e => e.Name.LocalName));
 
                 XElement positions = doc.Descendants(Dae + "float_array")
                     .Single(e => (string)e.Attribute("id") == "TerrainGeometryPositionArray");

@@ -57,10 +57,12 @@ namespace Karta.D3.Collada.ColladaXml
 
 			writer.WriteStartElement("asset", ColladaNS);
 
-			if (asset.Title != null)
-				writer.WriteElementString("title", ColladaNS, asset.Title);
-			if (asset.Subject != null)
-				writer.WriteElementString("subject", ColladaNS, asset.Subject);
+			// The schema orders the children: contributor, created, modified, subject, title,
+			// up_axis.
+			foreach (var contributor in asset.Contributors)
+			{
+				WriteContributor(contributor);
+			}
 
 			// Unlike the other asset children, created and modified are written without the
 			// COLLADA namespace.
@@ -74,10 +76,10 @@ namespace Karta.D3.Collada.ColladaXml
 			writer.WriteValue(asset.Modified);
 			writer.WriteEndElement();
 
-			foreach (var contributor in asset.Contributors)
-			{
-				WriteContributor(contributor);
-			}
+			if (asset.Subject != null)
+				writer.WriteElementString("subject", ColladaNS, asset.Subject);
+			if (asset.Title != null)
+				writer.WriteElementString("title", ColladaNS, asset.Title);
 
 			// up_axis comes after the contributors and dates, since the element order inside asset
 			// matters to readers.
