@@ -1,12 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Karta.MapLabeling.AutoLabelPlacement;
+using Karta.Painting;
+using Tests.Karta;
+using Valtenor.Cartography;
 using Valtenor.Cartography.AutoLabelPlacement;
 using Valtenor.Geometry;
 using Xunit;
 
 namespace Tests.Dem
 {
+    [Collection(DataServicesChest.CollectionName)]
     public class LabelPlacementTests
     {
         /// <summary>
@@ -96,6 +101,25 @@ namespace Tests.Dem
             bool secondShown = !solution.EnumerateLabelsForMapElement(second).Single().IsHidden;
             Assert.True(firstShown ^ secondShown);
             Assert.False(solution.EnumerateLabelsForMapElement(lonely).Single().IsHidden);
+        }
+
+        [Fact]
+        public void PlaceLabelIsPlacedWithItsIconAndName()
+        {
+            var strategy = new PlaceLabelPlacementStrategy(DataServicesChest.Create().Fetch<ITextFormatterFactory>().Instance);
+            var style = new PaintStyling();
+            style.Set("font-size", 10f);
+            strategy.SetStyling(style, 100, 8, 6, 6);
+            object town = new object();
+            var problem = new LabelPlacementProblem();
+            problem.AddLabel(new PlaceLabel(town, "Kranj", new PointF2(50, 50), strategy));
+
+            LabelPlacementSolution solution = new LabelPlacementSimulatedAnnealing(
+                problem, 0.85, 10, (current, best, coolingSteps, sameValueCount) => coolingSteps >= 10, TimeSpan.FromSeconds(10)).Run();
+
+            var placement = (PlaceLabelPlacement)solution.EnumerateLabelsForMapElement(town).Single();
+            Assert.False(placement.IsHidden);
+            Assert.True(placement.NameLabelMbr.DeltaX > 0);
         }
     }
 }

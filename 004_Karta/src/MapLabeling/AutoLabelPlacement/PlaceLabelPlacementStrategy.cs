@@ -57,8 +57,8 @@ namespace Karta.MapLabeling.AutoLabelPlacement
 
         public ILabelPlacement PlaceLabelIdeally(ILabel label)
         {
-            // Throws InvalidCastException if the label is not a PeakLabel.
-            return new PeakLabelPlacement((PeakLabel)label);
+            // Throws InvalidCastException if the label is not a PlaceLabel.
+            return new PlaceLabelPlacement((PlaceLabel)label);
         }
 
         public void Dispose()
