@@ -41,9 +41,8 @@ namespace Karta.WinForms
 		{
 			get
 			{
-				// The bitmap stays null until the first SaveBitmap that gets past its location
-				// check. A sprite that never saved a background therefore never counts as placed,
-				// and Clear does nothing for it.
+				// The bitmap stays null until the first SaveBitmap. A sprite that never saved a
+				// background therefore never counts as placed, and Clear does nothing for it.
 				return this.bitmap != null && !this.cleared;
 			}
 		}
@@ -196,12 +195,8 @@ namespace Karta.WinForms
 		/// </summary>
 		private void SaveBitmap()
 		{
-			// At a negative location nothing is saved, and any bitmap from an earlier Place is
-			// left as it was.
-			if (this.location.X < 0 || this.location.Y < 0)
-			{
-				return;
-			}
+			// A location partly off the control is saved as well; Clear paints it back at the
+			// same place, where the control clips what lies outside it.
 			if (log.IsDebugEnabled)
 			{
 				log.Debug("SaveBitmap");

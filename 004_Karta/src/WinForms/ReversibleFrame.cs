@@ -16,6 +16,9 @@ namespace Karta.WinForms
 
         public void Draw(Rectangle rectangle, Color color, FrameStyle style)
         {
+            // The same frame is already on screen; drawing it again would XOR it away.
+            if (isDrawn && rectangle == drawnRectangle)
+                return;
             DrawOverPreviousFrameIfExists(rectangle);
             DrawFrame(rectangle, color, style);
             SaveFrameParameters(rectangle, color, style);
@@ -34,8 +37,8 @@ namespace Karta.WinForms
         {
             if (isDrawn)
             {
-                // If the new frame matches the old one, it is not erased. Draw then XORs over the
-                // same area and erases it instead of redrawing.
+                // If the new frame matches the old one, it is not erased; Draw leaves such a frame
+                // as it is.
                 if (newRectangle != drawnRectangle)
                 {
                     DrawFrame(drawnRectangle, this.color, this.style);
