@@ -1,18 +1,40 @@
+using System;
 using System.Drawing;
 using Karta;
+using Karta.Infrastructure;
 using Karta.MapElements.ShapeDefinitions;
 using Karta.Painting;
 using Karta.Painting.Gdi;
 using Karta.Painting.Shapes;
 using Valtenor.Cartography;
+using Valtenor.Common.Caching;
 using Valtenor.Common.FileSystem;
+using Valtenor.Common.Web;
 using Valtenor.Geometry;
 using Xunit;
 
 namespace Tests.Karta
 {
+    [Collection(DataServicesChest.CollectionName)]
     public class GdiPaintingTests
     {
+        /// <summary>
+        /// The program's icon policy with the memory cache turned off.
+        /// </summary>
+        private sealed class UncachedIconPolicy : IResourcePolicy, IResourceFactoryFromBytes
+        {
+            private readonly GdiImageIconResourcePolicy icons = new GdiImageIconResourcePolicy(new ApplicationInfo(), new DefaultFileSystem());
+            public bool UseDiskCache { get { return icons.UseDiskCache; } }
+            public bool UseMemoryCache { get { return false; } }
+            public TimeSpan WebDownloadTimeout { get { return icons.WebDownloadTimeout; } }
+            public string ConstructDiskCachePath(ResourceData resourceData) { return icons.ConstructDiskCachePath(resourceData); }
+            public string ConstructMemoryCacheKey(ResourceData resourceData) { return icons.ConstructMemoryCacheKey(resourceData); }
+            public void PreCheckResourceData(ResourceData resourceData) { icons.PreCheckResourceData(resourceData); }
+            public void LoadFromDiskCache(ResourceData resourceData, IDiskCache cache) { icons.LoadFromDiskCache(resourceData, cache); }
+            public string SaveToDiskCache(ResourceData resourceData, IDiskCache cache) { return icons.SaveToDiskCache(resourceData, cache); }
+            public void CreateResourceFromBytes(ResourceData resourceData, byte[] bytes) { icons.CreateResourceFromBytes(resourceData, bytes); }
+        }
+
         private static GdiPainter CreatePainter()
         {
             var applicationInfo = new ApplicationInfo();
@@ -92,6 +114,26 @@ namespace Tests.Karta
                 Assert.True(twoLines.DeltaX < oneLine.DeltaX);
                 Assert.True(twoLines.DeltaY > oneLine.DeltaY * 1.5);
                 Assert.Equal(50, twoLines.MaxY, 3);
+            }
+        }
+
+        [Fact]
+        public void AnIconThatCannotBeDownloadedIsMissingAndNotCached()
+        {
+            string dir = DataServicesChest.CreateTempDirectory();
+            try
+            {
+                var fetcher = new DefaultResourceFetcher(new MemoryCache(), new DiskCache(dir, TimeSpan.FromHours(1)), new DefaultFileSystem(),
+                    DataServicesChest.Create().Fetch<IWebClientFactory>().Instance);
+                var resourceData = new ResourceData(ResourceType.Web, "http://localhost:1/missing.png");
+
+                Assert.Null(fetcher.FetchResource<IGdiImageIcon>(resourceData, new UncachedIconPolicy()));
+                Assert.Equal(ResourceStatus.NoResourceError, resourceData.Status);
+                Assert.Empty(System.IO.Directory.GetFileSystemEntries(dir));
+            }
+            finally
+            {
+                System.IO.Directory.Delete(dir, true);
             }
         }
 

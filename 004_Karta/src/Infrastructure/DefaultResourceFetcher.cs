@@ -86,14 +86,17 @@ namespace Karta.Infrastructure
 			}
 			catch (WebException ex)
 			{
-				// A failed download is stored in the memory cache as an error entry, so later
-				// requests for the same key get the error without downloading again.
+				log.WarnFormat("Cannot download resource '{0}': {1}", resourceData.ResourceLocation, ex);
+
+				// A failed download is marked as an error and is kept in the memory cache as an
+				// error entry, so later requests for the same key get the error without downloading
+				// again; nothing goes to the disk cache.
+				resourceData.Status = ResourceStatus.NoResourceError;
 				if (resourcePolicy.UseMemoryCache)
 				{
-					resourceData.Status = ResourceStatus.NoResourceError;
 					this.memoryCache.Set(memCacheResourceKey, resourceData);
-					return;
 				}
+				return;
 			}
 
 			// now that we have the data, store it according to the caching policy
