@@ -88,9 +88,9 @@ namespace Karta.Infrastructure
 			{
 				log.WarnFormat("Cannot download resource '{0}': {1}", resourceData.ResourceLocation, ex);
 
-				// A failed download is marked as an error and is kept in the memory cache as an
-				// error entry, so later requests for the same key get the error without downloading
-				// again; nothing goes to the disk cache.
+				// A failed download is marked as an error and never goes to the disk cache. With
+				// memory caching it is kept there as an error entry, so later requests for the same
+				// key get the error without downloading again.
 				resourceData.Status = ResourceStatus.NoResourceError;
 				if (resourcePolicy.UseMemoryCache)
 				{
