@@ -106,20 +106,23 @@ namespace Tests.Dem
         [Fact]
         public void PlaceLabelIsPlacedWithItsIconAndName()
         {
-            var strategy = new PlaceLabelPlacementStrategy(DataServicesChest.Create().Fetch<ITextFormatterFactory>().Instance);
-            var style = new PaintStyling();
-            style.Set("font-size", 10f);
-            strategy.SetStyling(style, 100, 8, 6, 6);
-            object town = new object();
-            var problem = new LabelPlacementProblem();
-            problem.AddLabel(new PlaceLabel(town, "Kranj", new PointF2(50, 50), strategy));
+            using (var chest = DataServicesChest.Create())
+            {
+                var strategy = new PlaceLabelPlacementStrategy(chest.Fetch<ITextFormatterFactory>().Instance);
+                var style = new PaintStyling();
+                style.Set("font-size", 10f);
+                strategy.SetStyling(style, 100, 8, 6, 6);
+                object town = new object();
+                var problem = new LabelPlacementProblem();
+                problem.AddLabel(new PlaceLabel(town, "Kranj", new PointF2(50, 50), strategy));
 
-            LabelPlacementSolution solution = new LabelPlacementSimulatedAnnealing(
-                problem, 0.85, 10, (current, best, coolingSteps, sameValueCount) => coolingSteps >= 10, TimeSpan.FromSeconds(10)).Run();
+                LabelPlacementSolution solution = new LabelPlacementSimulatedAnnealing(
+                    problem, 0.85, 10, (current, best, coolingSteps, sameValueCount) => coolingSteps >= 10, TimeSpan.FromSeconds(10)).Run();
 
-            var placement = (PlaceLabelPlacement)solution.EnumerateLabelsForMapElement(town).Single();
-            Assert.False(placement.IsHidden);
-            Assert.True(placement.NameLabelMbr.DeltaX > 0);
+                var placement = (PlaceLabelPlacement)solution.EnumerateLabelsForMapElement(town).Single();
+                Assert.False(placement.IsHidden);
+                Assert.True(placement.NameLabelMbr.DeltaX > 0);
+            }
         }
     }
 }

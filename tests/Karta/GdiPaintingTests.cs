@@ -123,13 +123,16 @@ namespace Tests.Karta
             string dir = DataServicesChest.CreateTempDirectory();
             try
             {
-                var fetcher = new DefaultResourceFetcher(new MemoryCache(), new DiskCache(dir, TimeSpan.FromHours(1)), new DefaultFileSystem(),
-                    DataServicesChest.Create().Fetch<IWebClientFactory>().Instance);
-                var resourceData = new ResourceData(ResourceType.Web, "http://localhost:1/missing.png");
+                using (var chest = DataServicesChest.Create())
+                {
+                    var fetcher = new DefaultResourceFetcher(new MemoryCache(), new DiskCache(dir, TimeSpan.FromHours(1)), new DefaultFileSystem(),
+                        chest.Fetch<IWebClientFactory>().Instance);
+                    var resourceData = new ResourceData(ResourceType.Web, "http://localhost:1/missing.png");
 
-                Assert.Null(fetcher.FetchResource<IGdiImageIcon>(resourceData, new UncachedIconPolicy()));
-                Assert.Equal(ResourceStatus.NoResourceError, resourceData.Status);
-                Assert.Empty(System.IO.Directory.GetFileSystemEntries(dir));
+                    Assert.Null(fetcher.FetchResource<IGdiImageIcon>(resourceData, new UncachedIconPolicy()));
+                    Assert.Equal(ResourceStatus.NoResourceError, resourceData.Status);
+                    Assert.Empty(System.IO.Directory.GetFileSystemEntries(dir));
+                }
             }
             finally
             {
